@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class OpButton : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
