@@ -291,7 +291,7 @@ public class Balloon : Module {
 	*/
 	public void SetShadowColor(PigManager.eTAB tab)
 	{
-		Color col = Utils.Color( 255, 10, 10 );
+		Color col = Utils.Color( 255, 10, 10, 1 );
 
 		if( (int)tab == (int)PigManager.eTAB.MODE_1 || tab == PigManager.eTAB.MODE_3 )
 		{

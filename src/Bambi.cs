@@ -60,13 +60,7 @@ public class Bambi : Chick
 	protected override void SetSpriteStudio(int chick_no)
 	{
         // 共通設定値
-        SetDataID(Data.eDATA_ID01.DIR_FR,    // ディレクトリの動く頻度設定データID
-                  Data.eDATA_ID01.WALK_FR,   // 歩く頻度設定データID
-                  Data.eDATA_ID01.RUN_FR,    // 駆ける頻度設定データID
-                  Data.eDATA_ID01.STUP_FR,   // 休眠から目覚める頻度
-                  Data.eDATA_ID01.DSTP_FR,   // 休眠に入る頻度
-                  Data.eDATA_ID01.DIR_LV,    // ディレクトリの動く頻度
-                  Data.eDATA_ID01.SON_1);    // 息子[バンビ]
+        SetDataID(DataStatus.ID_BAMBI, 2, 1, 3, 4, 5, 7);    // 息子[バンビ]
 
         this.SLEEP_LV   = 5;    // 初期眠気度
         this.FOOD_LV    = 7;    // エサ欲しがり度
@@ -170,7 +164,7 @@ public class Bambi : Chick
                                                        this.transform.localPosition.y, 
                                                        _zoder._z_pos[no]);	// 描画深度
 
-		   if (d.IsMaster(DATA_ID, WALK_FR)
+		   if (d.IsMaster(DATA_ID, WALK_FR, 0)
 		    && _state != eSTATE.SLEEP
 		    && _state != eSTATE.TURN
 		    && _state != eSTATE.EATING)
@@ -195,7 +189,7 @@ public class Bambi : Chick
 					if (!_body.AnimationCheckPlay())	// quickly用のアニメーションが再生中に強制的に書き換えるのを防ぐ
 				    {
 					 	// 移動処理へ戻る
-					 	if (d.IsMaster(DATA_ID, RUN_FR))
+					 	if (d.IsMaster(DATA_ID, RUN_FR, 0))
 							 {	SetRunAnimation();  }
 						else
 						     {	SetWalkQuicklyAnimation();  }
@@ -242,7 +236,7 @@ public class Bambi : Chick
             {
 	            //---------------------------------------------------- 移行処理
 				// 歩く頻度設定が無い場合は移動を開始しない
-				if (!d.IsMaster(DATA_ID, WALK_FR))
+				if (!d.IsMaster(DATA_ID, WALK_FR, 0))
 				{
 					StartStay();	// 待機に戻る
 				}
@@ -275,7 +269,7 @@ public class Bambi : Chick
 	protected override void SetXYPosition()
     {
 		// 本体が動かないモードのときは、位置を調整できないため、終了
-		if (d.IsMaster(DATA_ID, WALK_FR))
+		if (d.IsMaster(DATA_ID, WALK_FR, 0))
 		{
 			if (_pm._event == PigManager.eEVENT.STATUS
 			 || (_pm._event       == PigManager.eEVENT.STONE_CIRCLE && _parent_pig._stay_state == ExObject.eSTAY.SITTING))
@@ -374,7 +368,7 @@ public class Bambi : Chick
     protected override ExObject.eSTATE GetNextState()
 	{
         // 歩く頻度設定がある場合
-		if (d.IsMaster(DATA_ID, WALK_FR))
+		if (d.IsMaster(DATA_ID, WALK_FR, 0))
 	    {
 			if (_pm._event == PigManager.eEVENT.STATUS
 			 || (_pm._event  == PigManager.eEVENT.STONE_CIRCLE && _parent_pig._stay_state == ExObject.eSTAY.SITTING) )
@@ -395,11 +389,11 @@ public class Bambi : Chick
 			int rnd = Random.Range(0, 7);
 
             // 歩く選択肢
-			if(d.IsMaster(DATA_ID, WALK_FR) && rnd == 1)
+			if(d.IsMaster(DATA_ID, WALK_FR, 0) && rnd == 1)
 			{
 				return eSTATE.WALK;
 			}
-			else if(d.IsMaster(DATA_ID, RUN_FR))
+			else if(d.IsMaster(DATA_ID, RUN_FR, 0))
 			{
 				if(rnd >= 5
 				 ||_expect_food != Data.eFOOD_TYPE.NONE)
@@ -407,7 +401,7 @@ public class Bambi : Chick
 					return eSTATE.RUN;
 				}
 			}
-			if (d.IsMaster(DATA_ID, DIR_LV)
+			if (d.IsMaster(DATA_ID, DIR_LV, 0)
 				   &&Random.Range(0, 5) == 3)
 			{	// 右か左を向く動作にする
 				return eSTATE.TURN;
@@ -431,7 +425,7 @@ public class Bambi : Chick
 			return eSTATE.STAY;
 		}
         else if (_state == eSTATE.HIBER
-		       &&d.IsMaster(DATA_ID, STUP_FR))
+		       &&d.IsMaster(DATA_ID, STUP_FR, 0))
 		{	// 目覚める
 			return eSTATE.STAY;
 		}
@@ -587,7 +581,7 @@ public class Bambi : Chick
 			// 1/30の確率でドキドキする
 			if(Random.Range(0, 30) == 11)
 			{
-				_feelings.FeelingsHeart(_direction, 2);
+				_feelings.FeelingsHeart(_direction, 2, 1);
 			}
 		}
 

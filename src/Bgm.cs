@@ -23,8 +23,8 @@ public class Bgm : Module
 		if(d.volume == 1)
 		{
 			if(   d.opening == Data.eOPENING.START
-			||(  (d.opening == Data.eOPENING.INIT)
-			   &&d.IsMaster(Data.eDATA_ID.ID01, Pig.eDATA_ID01.SON_1)))
+			||(  (d.opening == Data.eOPENING.OFF)
+			   &&d.IsMaster(DataStatus.ID_PIG, 1, 0)))
 			{
 				_audio.clip = _clip_bgm_1;
 				_audio.Play ();
@@ -44,8 +44,8 @@ public class Bgm : Module
 		if(d.volume == 1)
 		{
 			if(   d.opening == Data.eOPENING.START
-			||(  (d.opening == Data.eOPENING.INIT)
-			   &&d.IsMaster(Data.eDATA_ID.ID01, Pig.eDATA_ID01.SON_1)))
+			||(  (d.opening == Data.eOPENING.OFF)
+			   &&d.IsMaster(DataStatus.ID_PIG, 1, 0)))
 			{
 				_audio.clip = _clip_bgm_1;
 				StartCoroutine(Fadein(_audio));
@@ -56,8 +56,8 @@ public class Bgm : Module
 	public void StopFadeoutBGM1 ()
 	{
 		if(   d.opening == Data.eOPENING.START
-		||(  (d.opening == Data.eOPENING.INIT)
-		   &&d.IsMaster(Data.eDATA_ID.ID01, Pig.eDATA_ID01.SON_1)))
+		||(  (d.opening == Data.eOPENING.OFF)
+		   &&d.IsMaster(DataStatus.ID_PIG, 1, 0)))
 		{
 			_audio.clip = _clip_bgm_1;
 			StartCoroutine(Fadeout(_audio));
@@ -69,8 +69,8 @@ public class Bgm : Module
 		// SE音量が0の時はBGMも流さない
 		if(d.volume == 1)
 		{
-			if((d.opening == Data.eOPENING.INIT)
-			 &&d.IsMaster(Data.eDATA_ID.ID01, Pig.eDATA_ID01.SON_1))
+			if((d.opening == Data.eOPENING.OFF)
+			 &&d.IsMaster(DataStatus.ID_PIG, 1, 0))
 			{
 				_audio.clip = _clip_sleep;
 				_audio.Play ();
@@ -120,8 +120,8 @@ public class Bgm : Module
 	public void ReplayBGM()
 	{
 		if(   d.opening == Data.eOPENING.START
-		||(  (d.opening == Data.eOPENING.INIT)
-		   &&d.IsMaster(Data.eDATA_ID.ID01, Pig.eDATA_ID01.SON_1)))
+		||(  (d.opening == Data.eOPENING.OFF)
+		   &&d.IsMaster(DataStatus.ID_PIG, 1, 0)))
 		{
 			_audio.Play();
 		}

@@ -581,7 +581,7 @@ public class Boobs : MonoBehaviour {
 			transform.localScale = new Vector3(0.873f, 0.796f, 1.0f);
 			
 		// 下上
-		}else if(dir == ExObject.eDIR.VERTICAL){
+		}else if(dir == ExObject.eDIR.DIAGONAL_UPWARD){
 			transform.localPosition = new Vector3(4.0f, -36.0f, -20.0f);
 			transform.localEulerAngles = new Vector3(0.0f, 0.0f, 300.0f);
 			transform.localScale = new Vector3(0.857f, 0.91f, 1.0f);
@@ -849,7 +849,7 @@ public class Boobs : MonoBehaviour {
 			}
 
 		// 下
-		}else if(_parent_dir == ExObject.eDIR.VERTICAL){
+		}else if(_parent_dir == ExObject.eDIR.DIAGONAL_UPWARD){
 			// 上
 			if( pos < ePOS.BTM_LL ){
 				// 左

@@ -72,7 +72,7 @@ public class Butterfly : GenericTarget {
             }
         }
 
-        _gt.Init(LayerMask.NameToLayer("TARGET"), 40, _collider_gt_list);
+        _gt.Init(LayerMask.NameToLayer("TARGET"), 40, _collider_gt_list, NO_BUTTERFLY, 5);
 
         _default_scale = transform.localScale;
         _state = eSTATE.NONE;
@@ -235,7 +235,7 @@ public class Butterfly : GenericTarget {
 
                 // 현재 아기돼지가 바라보고 있는 방향이어야함.
                 if (_parent_pig_face_dir == PigAnimation.eFACE_DIR.MAX || Utils.GetFaceDir(_parent_pig_face_dir) == Utils.GetFaceDir(_parent_pig._face_dir)) {
-                    if ((_parent_pig._state == eSTATE.STAY && _parent_pig._stay_state == Pig.eSTAY.SET_UP)) {
+                    if ((_parent_pig._state == eSTATE.STAY && _parent_pig._stay_state == Pig.eSTAY.SITTING)) {
                         valid_stay = true;
                     } else if (_parent_pig._sleep_state == Pig.eSLEEP.SLEEPING || _parent_pig._feed_state == ParentPig.eFEED.FEEDING) {
                         valid_stay = true;
@@ -267,7 +267,7 @@ public class Butterfly : GenericTarget {
         arr[0] = eBUTTERFLY_TYPE.WHITE;
         int cnt = 1;
         for (int i = 0; i < (int)eBUTTERFLY_TYPE.MAX - 1; i++) {
-            if (d.IsMaster((int)eMASTERY_GROUP.BUTTERFLY, (int)eMASTERY_TYPE.FEED, i)) {
+            if (d.IsMaster(DataStatus.ID_BUTTERFLY, 1, i)) {
                 arr[cnt++] = (eBUTTERFLY_TYPE)(i+1);
             }
         }
@@ -330,10 +330,10 @@ public class Butterfly : GenericTarget {
                             _collider_gt_list.Add(pig);
                         }
                         if (!_gt._gt_enabled) {
-                            _gt.SetTarget(transform.localPosition, 10);
+                            _gt.SetTarget(transform.localPosition, 10, false);
                         }
                     }
-                } else if (pig.no == (int)ePIG_NAME.PARENT_PIG && other.gameObject.name == "collider") {
+                } else if (pig.no == ExObject.NO_PARENT && other.gameObject.name == "collider") {
                     _collider_list.Add(pig);
                 }
             }
@@ -350,7 +350,7 @@ public class Butterfly : GenericTarget {
             if (pig != null) {
                 if (pig.IsLittlePig()) {
                     _collider_list.Remove(pig);
-                } else if (pig.no == (int)ePIG_NAME.PARENT_PIG && other.gameObject.name == "collider") {
+                } else if (pig.no == ExObject.NO_PARENT && other.gameObject.name == "collider") {
                     _collider_list.Remove(pig);
                 }
             }

@@ -215,15 +215,15 @@ public class Chick : GenericTarget
 
 	protected virtual void InitGeneralTarget(int chick_no)
 	{
-		no = (int)eNO.CHICK_1 + chick_no;
+		no = NO_CHICK + chick_no;
 	}
 
 	private void SetLayerMask()
 	{
-		if( no == (int)eNO.DUCK || no == (int)eNO.CHICK_1 )
+		if( no == NO_DUCK || no == NO_CHICK )
 		{
 			_layerMask = 0;
-			for( int i=0; i<(int)ePIG.MAX; i++ )
+			for( int i=0; i<NO_PARENT; i++ )
 			{
 				_layerMask |= 1 << LayerMask.NameToLayer("LITTLE_PIG_" + (i+1));
 			}
@@ -233,7 +233,7 @@ public class Chick : GenericTarget
 			_layerMask |= 1 << LayerMask.NameToLayer("DUCK");
 			_layerMask |= 1 << LayerMask.NameToLayer("CHICK");
 			_layerMask |= 1 << LayerMask.NameToLayer("FRIEND");
-			if( no == (int)eNO.CHICK_1 )
+			if( no == NO_CHICK )
 			{
 				_layerMask |= 1 << LayerMask.NameToLayer("DUCK_LEADER");
 			}
@@ -248,7 +248,7 @@ public class Chick : GenericTarget
 	{
 		if(_hide_set_force == false)
 		{
-			if( no == (int)eNO.CHICK_1 )
+			if( no == NO_CHICK )
 			{
 				_body.HideSetForce(_body.IDGetParts("duck_legs_L"), true, false);
 				_body.HideSetForce(_body.IDGetParts("duck_legs_R"), true, false);
@@ -1117,7 +1117,7 @@ public class Chick : GenericTarget
 	{
 		if( _pm._event == PigManager.eEVENT.STATUS )
 		{
-			return no - (int)eNO.CHICK_1;
+			return no - NO_CHICK;
 		}
 		else if( IsChick() )
 		{
@@ -1867,7 +1867,7 @@ public class Chick : GenericTarget
 
 	public override void AppearFood(Data.eFOOD_TYPE current_food, Vector2 pos)
 	{
-		if( _food._food_state == Food.eFOOD_STATE.NOTHING )
+		if( _food._food_state == Food.eFOOD_STATE.NONE )
 		{
 			if( (_expect_food != Data.eFOOD_TYPE.NONE) ||
 				((d.stomach[(int)_gSON_TYPE] == 0) && (d.IsStomach(_gSON_TYPE, _family_id))) )
@@ -2248,7 +2248,7 @@ public class Chick : GenericTarget
 				}
 				else
 				{
-					if( pig.no == (int)eNO.PARENT )
+					if( pig.no == NO_PARENT )
 					{
 						if( other.gameObject.name == "collider" )
 						{
@@ -2360,7 +2360,7 @@ public class Chick : GenericTarget
 				}
 				else
 				{
-					if( pig.no == (int)eNO.PARENT )
+					if( pig.no == NO_PARENT )
 					{
 						if( other.gameObject.name == "collider" )
 						{

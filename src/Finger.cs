@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class Finger : MonoBehaviour {
 
-	EventParentPig _parent_pig;
+	ParentPig _parent_pig;
 	// 現在の経過時間
 	public float _elapsed_time;
 	// 終了時間
@@ -26,7 +26,7 @@ public class Finger : MonoBehaviour {
 		// The parent pig is found once by its scene path, so that object must exist when Start
 		// runs.
 		GameObject ChickManager = GameObject.Find("Character/Camera/View/ParentPig");
-		_parent_pig = ChickManager.GetComponent<EventParentPig>();
+		_parent_pig = ChickManager.GetComponent<ParentPig>();
 
 		// 初期位置
 		_default_pos = transform.localPosition;

@@ -173,7 +173,7 @@ public class Icon : Module {
 
   // 初回のみ
   public void FirstAppear(bool current) {
-    Log();
+    Log("");
     gameObject.SetActive(true);
     Init();
     _op_first_current = current;
@@ -194,7 +194,7 @@ public class Icon : Module {
 
   // 初回のみ
   public void FirstDisappear() {
-    Log();
+    Log("");
     gameObject.SetActive(true);
     Init();
     speed = 200f;

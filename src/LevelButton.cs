@@ -1,4 +1,5 @@
 using UnityEngine;
+using Library_SpriteStudio;
 using Library_SpriteStudio.Utility;
 using Library_SpriteStudio.Control;
 
@@ -174,7 +175,7 @@ public class LevelButton : StatusButton {
 		_cb_text.SetOverall(KindColorOperation.MUL, ref bg_color);	// 動的に文字が出現する時のために、メッシュ上で白色化しておき、ここで指定色に変えていく
 
 		SetTextAnimation(_text_sprite, d.character[_id].node[_lv].text, d.lang);
-		if (d.character[_id].node[_lv].data[0].state != DataStatus.eSTATE.NONE) {
+		if (d.character[_id].node[_lv].data[0].state != DataStatus.eSTATE.DISABLED) {
 			_ex_chg_color = getChangeColor(Color.white, _ex_now_color, _ex_chg_count);
 			SetLevelPos(_lv + 1);
 			SetNumberAnimation(_level_sprite, _lv + 1);
@@ -227,7 +228,7 @@ public class LevelButton : StatusButton {
 	{
 		base.Resume(id, level, node);
 
-		if (d.character[_id].node[_lv].data[0].state != DataStatus.eSTATE.NONE) {
+		if (d.character[_id].node[_lv].data[0].state != DataStatus.eSTATE.DISABLED) {
 			bool is_master = true;
 			for (int i = 0; is_master && i < d.character[id].node[_lv].data.Length; i++) {
 				if (d.character[id].node[_lv].data[i].state != DataStatus.eSTATE.MASTER) {
@@ -279,7 +280,7 @@ public class LevelButton : StatusButton {
 	private void _invalidation(int speed)
 	{
 		_text_sprite.HideSetForce(_text_sprite.IDGetParts("parts"), true);
-		if (d.character[_id].node[_lv].data[0].state == DataStatus.eSTATE.NONE) {
+		if (d.character[_id].node[_lv].data[0].state == DataStatus.eSTATE.DISABLED) {
 			SetLockEndAnimation(_item_sprite);
 		} else {
 			_level_sprite[0].HideSetForce(_level_sprite[0].IDGetParts("parts"), true);

@@ -11,20 +11,9 @@
  */
 using UnityEngine;
 using System;
-using NUF;
 
 public partial class LittlePig : Pig
 {	
-    /// <summary>
-    /// GOTO_BOOBS marks an approach to a teat; ArrivalForceTarget runs its teat correction and
-    /// reservation step only while _feed_state is GOTO_BOOBS.
-    /// </summary>
-    public enum eFEED_STATE
-    {
-        GOTO_BOOBS = 0,
-        IGNORE,
-    };
-
     /// <summary>
     /// These are the sub-phases of OnDashGetOn: climbing onto a feeding sibling, crawling over it,
     /// and dropping off. NONE is restored when a dive or a get-off finishes.
@@ -32,13 +21,641 @@ public partial class LittlePig : Pig
     public enum eFEED_GO_BOOBS_STATE
     {
         NONE =0,
-        GETON,
-        CREEPING,
-        GETOFF,
+        TAG_GETON = 0x1000,
+        GETON = TAG_GETON + 1,
+        CREEPING = TAG_GETON + 2,
+        GETOFF = TAG_GETON + 4,
+        TAG_DIVE = 0x2000,
+        DIVE = TAG_DIVE + 1,
     };
+    public static bool Tag(eFEED_GO_BOOBS_STATE tag, eFEED_GO_BOOBS_STATE val)
+    {
+        if ((int)tag == (0xF000 & (int)val)) { return true; }
+        return false;
+    }
+    public static bool Tag(Pig.eSUB_STATE tag, Pig.eSUB_STATE val)
+    {
+        if ((int)tag == (0xF000 & (int)val)) { return true; }
+        return false;
+    }
 	///////////////////////
 	//子豚全体の行動処理 //
 	///////////////////////
+
+    /////////////////////
+    // STAY処理        //
+    /////////////////////
+    protected override void OnStay()
+    {
+        // Each stay family has its own handler; the plain stay, sitting and struggle are handled
+        // here, and every branch only moves on once the current animation loop has finished.
+        if (Tag(eSTAY.TAG_GRAB, _stay_state)) {
+            OnStayGrab();
+        } else if (Tag(eSTAY.TAG_GETON, _stay_state)) {
+            OnStayCreep();
+        } else if (Tag(eSTAY.TAG_LOOKIN, _stay_state)) {
+            OnStayLookin();
+        } else if (Tag(eSTAY.TAG_PLAYFUL, _stay_state)) {
+            OnStayPlayful();
+        } else if (_stay_state == eSTAY.STRUGGLE) {
+            // もみくちゃ終了
+            if (!_sprite.AnimationCheckPlay()) {
+                _stay_state = eSTAY.NORMAL;
+                SetPartsHideDefault();
+                Utils.TurnTo(_side, transform);
+                SetNextBehavior();
+            }
+        } else if (_stay_state == eSTAY.SITTING_START) {
+            if (!_sprite.AnimationCheckPlay()) {
+                SetSittingAnimation();
+                _stay_state = eSTAY.SITTING;
+            }
+        } else if (_stay_state == eSTAY.SITTING) {
+            if (!_sprite.AnimationCheckPlay()) {
+                if (IsNeedStop()) {
+                    // 後ろ向きのままでは立てないので、一度横を向く
+                    if (_face_dir != PigAnimation.eFACE_DIR.UP) {
+                        SetSittingEndAnimation();
+                        _stay_state = eSTAY.SITTING_END;
+                    } else {
+                        _play_count++;
+                        PigAnimation.eFACE_DIR next = PigAnimation.eFACE_DIR.FRONT;
+                        if (d.IsMaster(DATA_ID, SITTING_UP, d.FaceToID(PigAnimation.eFACE_DIR.UP_L)) && UnityEngine.Random.Range(0, 2) == 0) {
+                            next = PigAnimation.eFACE_DIR.UP_L;
+                        } else if (d.IsMaster(DATA_ID, SITTING_UP, d.FaceToID(PigAnimation.eFACE_DIR.UP_R))) {
+                            next = PigAnimation.eFACE_DIR.UP_R;
+                        }
+                        SetSittingChgAnimation(_face_dir, next);
+                        _face_dir = next;
+                    }
+                } else {
+                    PigAnimation.eFACE_DIR next = SetSittingNextFaceDir(_face_dir);
+                    if (next == _face_dir) {
+                        SetSittingAnimation();
+                    } else {
+                        SetSittingChgAnimation(_face_dir, next);
+                        _face_dir = next;
+                    }
+                    _play_count--;
+                }
+            }
+        } else if (_stay_state == eSTAY.SITTING_END) {
+            if (!_sprite.AnimationCheckPlay()) {
+                _adjust_turn_migration.dir = eDIR.IGNORE;
+                _stay_state = eSTAY.NORMAL;
+                SetStayAnimation(_direction, _face_dir);
+                SetStayCollider();
+            }
+        } else {
+            // 母豚の背中に乗っている時は、母豚が寝ていないか遊び終わったら降りる
+            if (_climb && !_sprite.AnimationCheckPlay()) {
+                bool parent_rest = (_parent_pig._state == eSTATE.SLEEP) || (_parent_pig._state == eSTATE.STAY && _parent_pig._stay_state == eSTAY.SITTING);
+                if (_climb_get_off || !parent_rest || _play_count <= 0) {
+                    StartGetOff();
+                    return;
+                }
+            }
+            // ボタンの上で止まっていたら、次の行動の前に降りる
+            if (_climb_button != null && _geton_obj == null && _play_count <= 0 && !_sprite.AnimationCheckPlay()) {
+                StartGetOff();
+                return;
+            }
+
+            if (!_sprite.AnimationCheckPlay()) {
+                if (_on_walk_scratch) {
+                    // 歩きながら掻いた後は歩きに戻る
+                    _on_walk_scratch = false;
+                    StartWalk();
+                } else if (_play_count <= 0) {
+                    if (_to_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                        _face_dir = _to_face_dir;
+                    }
+                    if (_adjust_turn_migration.dir != eDIR.IGNORE) {
+                        StartTurn(_adjust_turn_migration);
+                    } else if (_adjust_walk_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                        _adjust_walk_face_dir = PigAnimation.eFACE_DIR.MAX;
+                        StartWalk();
+                    } else if (_adjust_run_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                        _adjust_run_face_dir = PigAnimation.eFACE_DIR.MAX;
+                        StartRun();
+                    } else if (_adjust_sitting_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                        _adjust_sitting_face_dir = PigAnimation.eFACE_DIR.MAX;
+                        StartSitting();
+                    } else {
+                        _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+                        SetNextBehavior();
+                    }
+                } else {
+                    _play_count--;
+                    if (_reserved_state == eSTATE.NONE) {
+                        if (_to_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                            _face_dir = _to_face_dir;
+                            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+                        } else {
+                            _to_face_dir = SetStayNextFaceDir(_face_dir);
+                        }
+                    }
+                    if (_to_face_dir == PigAnimation.eFACE_DIR.MAX || _to_face_dir == _face_dir) {
+                        // たまに掻く
+                        if (_reserved_state == eSTATE.NONE && IsPossibleToScratch(_face_dir) && UnityEngine.Random.Range(0, 10) == 3) {
+                            BetweenDoScratch();
+                        } else {
+                            SetStayAnimation(_direction, _face_dir);
+                        }
+                    } else {
+                        SetStayChgAnimation(_direction, _face_dir, _to_face_dir);
+                    }
+                    if (_reserved_state != eSTATE.NONE) {
+                        if (_to_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                            _face_dir = _to_face_dir;
+                            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /////////////////////////
+    // STAY_PLAYFUL処理    //
+    /////////////////////////
+    void OnStayPlayful()
+    {
+        // A jump carries the piglet toward _target (20 units toward the sow, or a sibling's
+        // shoulder) while the clip plays; the other playful clips leave _target on the spot.
+        transform.localPosition = Vector2.MoveTowards(transform.localPosition, _target, 30.0f * Time.deltaTime);
+
+        if (!_sprite.AnimationCheckPlay()) {
+            Utils.TurnTo(_side, transform);
+            SetPartsHideDefault();
+            if (_stay_state == eSTAY.PLAYFUL_TURN && _playful_obj != null && _playful_obj.IsLittlePig()) {
+                // 相手の子豚の方を向いたので、もう一度じゃれに行く
+                LittlePig other = _playful_obj.gameObject.GetComponent<LittlePig>();
+                InitPlayfulObj();
+                _stay_state = eSTAY.NORMAL;
+                StartPlayfulOtherPig(other);
+                if (_stay_state != eSTAY.NORMAL) {
+                    return;
+                }
+            }
+            InitPlayfulObj();
+            _stay_state = eSTAY.NORMAL;
+            StartStay(_face_dir);
+        }
+    }
+
+    /////////////////////////////////
+    // GET_ON → CREEPING → GET_OFF //
+    /////////////////////////////////
+    void OnStayCreep()
+    {
+        // The piglet heads for what it gets on: the spot on the sow's back when climbing, the
+        // entry point of a box, the object it rides, or _target when leaving a box.
+        Vector2 target = _target;
+        if (_climb) {
+            target = _climb_target;
+        } else if (_enter_box != null && _enter_state == eENTER_STATE.ENTER) {
+            target = (_stay_state == eSTAY.GET_OFF) ? _target : _enter_box.EnterTarget(this);
+        } else if (_geton_obj != null && _stay_state != eSTAY.GET_OFF) {
+            target = _geton_obj.LocalPosition();
+        }
+
+        if (_stay_state == eSTAY.GET_ON) {
+            // 乗る
+            transform.localPosition = Vector2.MoveTowards(transform.localPosition, target, _walk_speed * Time.deltaTime);
+            if (!_sprite.AnimationCheckPlay()) {
+                Utils.TurnTo(_side, transform);
+                if (_enter_box != null && _enter_state == eENTER_STATE.ENTER) {
+                    // 箱の中へ飛び込む
+                    _target = _enter_box.EnterBox(this);
+                    StartGetOff();
+                } else if (_enter_state == eENTER_STATE.EXIT) {
+                    // 箱から出た
+                    StartGetOff();
+                } else {
+                    _OnStay_creep_count = 0;
+                    StartCreep();
+                }
+            }
+        } else if (_stay_state == eSTAY.CREEPING) {
+            // 背中の上を這う
+            transform.localPosition = Vector2.MoveTowards(transform.localPosition, target, _walk_speed * 0.5f * Time.deltaTime);
+            if (!_sprite.AnimationCheckPlay()) {
+                _OnStay_creep_count++;
+                if (_climb) {
+                    // 母豚の背中に着いたらその上で過ごす
+                    if (Vector2.Distance(transform.localPosition, target) < 1.0f || _OnStay_creep_count > 10) {
+                        Utils.TurnTo(_side, transform);
+                        StartStay(_face_dir);
+                        _play_count = UnityEngine.Random.Range(10, 20);
+                    } else {
+                        StartCreep();
+                    }
+                } else if (_climb_button != null && _climb_button == _geton_obj) {
+                    // ボタンの上に立つ
+                    InitGetonObj();
+                    Utils.TurnTo(_side, transform);
+                    StartStay(_face_dir);
+                } else if (_geton_obj == null || _OnStay_creep_count > UnityEngine.Random.Range(2, 6)) {
+                    StartGetOff();
+                } else {
+                    StartCreep();
+                }
+            }
+        } else if (_stay_state == eSTAY.GET_OFF) {
+            // 降りる
+            if (_enter_box != null && _enter_state == eENTER_STATE.ENTER) {
+                transform.localPosition = Vector2.MoveTowards(transform.localPosition, _target, _walk_speed * Time.deltaTime);
+            } else if (GetFrameNow(_sprite) >= 6) {
+                Vector2 ahead = Utils.GetPosFromDistanceAndAngle(transform.localPosition, 10.0f, Utils.GetStandardAngle(_direction, _side));
+                transform.localPosition = Vector2.MoveTowards(transform.localPosition, ahead, _walk_speed * 1.5f * Time.deltaTime);
+            }
+            if (!_sprite.AnimationCheckPlay()) {
+                InitGetonObj();
+                if (_enter_box != null && _enter_state == eENTER_STATE.ENTER) {
+                    // 箱の中から覗く
+                    StartLookin(_enter_box);
+                    return;
+                }
+                if (_enter_state == eENTER_STATE.EXIT) {
+                    _enter_box = null;
+                    _enter_state = eENTER_STATE.NONE;
+                }
+                _climb = false;
+                _climb_get_off = false;
+                _climb_button = null;
+                InitPlayfulObj();
+                _stay_state = eSTAY.NORMAL;
+                SetPartsHideDefault();
+                SetStayCollider();
+                Utils.TurnTo(_side, transform);
+                SetNextBehavior();
+            }
+        }
+    }
+
+    /////////////////////////
+    // LOOKIN処理          //
+    /////////////////////////
+    void OnStayLookin()
+    {
+        if (_stay_state == eSTAY.LOOKIN_START) {
+            transform.localPosition = Vector2.MoveTowards(transform.localPosition, _target, _walk_speed * Time.deltaTime);
+            if (!_sprite.AnimationCheckPlay()) {
+                _stay_state = eSTAY.LOOKIN;
+                SetLookinAnimation();
+            }
+        } else if (_stay_state == eSTAY.LOOKIN) {
+            if (!_sprite.AnimationCheckPlay()) {
+                _play_count--;
+                if (_play_count <= 0 || (_enter_box == null && _climb_button == null)) {
+                    _stay_state = eSTAY.LOOKIN_END;
+                    SetLookinEndAnimation();
+                } else if (UnityEngine.Random.Range(0, 4) == 1) {
+                    // きょろきょろ
+                    PigAnimation.eFACE_DIR next = (_face_dir == PigAnimation.eFACE_DIR.UP_L) ? PigAnimation.eFACE_DIR.UP_R : PigAnimation.eFACE_DIR.UP_L;
+                    if (UnityEngine.Random.Range(0, 2) == 0) {
+                        next = PigAnimation.eFACE_DIR.UP;
+                    }
+                    if (next != _face_dir) {
+                        SetLookinChgAnimation(next);
+                        _face_dir = next;
+                    } else {
+                        SetLookinAnimation();
+                    }
+                } else {
+                    SetLookinAnimation();
+                }
+            }
+        } else if (_stay_state == eSTAY.LOOKIN_END) {
+            if (!_sprite.AnimationCheckPlay()) {
+                _face_dir = PigAnimation.eFACE_DIR.FRONT;
+                if (_enter_box != null && _enter_state == eENTER_STATE.ENTER) {
+                    // 箱から出る
+                    _enter_box.ExitBox(this);
+                    ExitBox(_enter_box);
+                } else {
+                    InitPlayfulObj();
+                    _climb_button = null;
+                    _stay_state = eSTAY.NORMAL;
+                    SetPartsHideDefault();
+                    StartStay(_face_dir);
+                }
+            }
+        }
+    }
+
+    /////////////////////////
+    // WALK処理            //
+    /////////////////////////
+    protected override void OnWalk()
+    {
+        bool end;
+        // A teat or other forced target reached on foot is handled as in the dash.
+        bool is_arrival = ArrivalForceTarget(out end);
+        if (end) {
+            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+            SetPartsHideDefault();
+            StartFeed();
+            return;
+        }
+
+        MoveTowards(_walk_speed * Time.deltaTime);
+        if (is_arrival) {
+            ArrivalTarget();
+            return;
+        }
+
+        if (0.01f > Vector2.Distance(transform.localPosition, _target)) {
+            // 目的地に着いたら、歩きのループが終わるのを待って次の行動へ
+            if (!_sprite.AnimationCheckPlay()) {
+                if (_to_face_dir != PigAnimation.eFACE_DIR.MAX) {
+                    _face_dir = _to_face_dir;
+                }
+                _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+                SetNextBehavior();
+            }
+        } else if (!_sprite.AnimationCheckPlay()) {
+            if (_force_target.pos == Vector2.zero && IsPossibleToScratch(_face_dir) && UnityEngine.Random.Range(0, 20) == 3) {
+                // 立ち止まって掻く
+                _on_walk_scratch = true;
+                _state = eSTATE.STAY;
+                _stay_state = eSTAY.NORMAL;
+                SetStayCollider();
+                BetweenDoScratch();
+                return;
+            }
+            PigAnimation.eFACE_DIR now = _face_dir;
+            PigAnimation.eFACE_DIR to = _to_face_dir;
+            if (to != PigAnimation.eFACE_DIR.MAX) {
+                _face_dir = _to_face_dir;
+            }
+            _to_face_dir = SetWalkNextFaceDir(to);
+            if (_to_face_dir == _face_dir) {
+                _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+            }
+            if (_to_face_dir == PigAnimation.eFACE_DIR.MAX) {
+                int frame = GetWalkChgFrame(_direction, now, to);
+                SetWalkAnimation(_direction, _face_dir, frame, 0);
+            } else {
+                SetWalkChgAnimation(_direction, _face_dir, _to_face_dir);
+            }
+        }
+    }
+
+    /////////////////////////
+    // TURN処理            //
+    /////////////////////////
+    protected override void OnTurn()
+    {
+        // The turn drifts toward _target; after a run or dash it keeps more of its speed.
+        float speed = (_prev_state == eSTATE.RUN || _prev_state == eSTATE.DASH) ? _walk_speed : _walk_speed * 0.6f;
+        transform.localPosition = Vector2.MoveTowards(transform.localPosition, _target, speed * Time.deltaTime);
+
+        SetTurnCollider();
+        if (!_sprite.AnimationCheckPlay()) {
+            Utils.TurnTo(_side, transform);
+            OnTurnSetFaceDir();
+            SetPartsHideDefault();
+            _target = transform.localPosition;
+            SetNextBehavior();
+        }
+    }
+
+    /////////////////////////
+    // RUN処理             //
+    /////////////////////////
+    protected override void OnRun()
+    {
+        bool end;
+        bool is_arrival = ArrivalForceTarget(out end);
+        if (end) {
+            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+            SetPartsHideDefault();
+            StartFeed();
+            return;
+        }
+
+        MoveTowards(_walk_speed * Time.deltaTime);
+        if (is_arrival) {
+            ArrivalTarget();
+            return;
+        }
+
+        if (0.01f > Vector2.Distance(transform.localPosition, _target)) {
+            if (!_sprite.AnimationCheckPlay()) {
+                _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+                SetNextBehavior();
+            }
+        } else if (!_sprite.AnimationCheckPlay()) {
+            PigAnimation.eFACE_DIR next = SetRunNextFaceDir();
+            if (next != PigAnimation.eFACE_DIR.MAX && _face_dir != next && IsValidRunFace(next)) {
+                SetRunChgAnimation(_direction, _face_dir, next);
+                _face_dir = next;
+            } else {
+                SetRunAnimation(_direction, _face_dir);
+            }
+        }
+    }
+
+    /////////////////////////
+    // DASH処理            //
+    /////////////////////////
+    void OnDash()
+    {
+        // Diving to a bottom teat and climbing over feeding siblings are dashes with their own
+        // handlers; otherwise the dash is a fast run toward _target.
+        if (_feed_go_boobs_state == eFEED_GO_BOOBS_STATE.DIVE) {
+            OnDashDiving();
+            return;
+        }
+        if (Tag(eFEED_GO_BOOBS_STATE.TAG_GETON, _feed_go_boobs_state)) {
+            OnDashGetOn();
+            return;
+        }
+
+        bool end;
+        bool is_arrival = ArrivalForceTarget(out end);
+        if (end) {
+            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
+            SetPartsHideDefault();
+            StartFeed();
+            return;
+        }
+
+        MoveTowards(_walk_speed * Time.deltaTime);
+        if (is_arrival) {
+            ArrivalTarget();
+            return;
+        }
+
+        if (0.01f > Vector2.Distance(transform.localPosition, _target)) {
+            if (!_sprite.AnimationCheckPlay()) {
+                ArrivalTarget();
+            }
+        } else if (!_sprite.AnimationCheckPlay()) {
+            SetDashAnimation(_direction, _face_dir);
+        }
+    }
+
+    /////////////////////////
+    // FEED処理            //
+    /////////////////////////
+    void OnFeed()
+    {
+        // 授乳が終わった（母豚が立った、または母豚の FinishedSleep で解除された）
+        if (_parent_pig._state != eSTATE.FEED || _feed_state == eFEED_STATE.NONE) {
+            if (_feed_pos != Boobs.ePOS.IGNORE) {
+                _parent_pig._boobs.StopSwayBoobs(_feed_pos);
+                _parent_pig._boobs.ReleaseBoobs(_feed_pos);
+                _feed_pos = Boobs.ePOS.IGNORE;
+            }
+            _feed_state = eFEED_STATE.NONE;
+            _feed_type = Boobs.eFEED_TYPE.NORMAL;
+            _feed_go_boobs_state = eFEED_GO_BOOBS_STATE.NONE;
+            _turn_animation = false;
+            _specific_feeding = false;
+            _pushed_frame = 0;
+            _boobs_time = UnityEngine.Random.Range(400, 600);
+            SetPartsHideDefault();
+            SetStayCollider();
+            Utils.TurnTo(_side, transform);
+            StartStay(_face_dir);
+            return;
+        }
+
+        if (_feed_state == eFEED_STATE.START_FEED) {
+            // 乳首に吸い付いたら飲み始める
+            if (!_sprite.AnimationCheckPlay()) {
+                _feed_state = eFEED_STATE.FEEDING;
+                _feed_type = _parent_pig._boobs.GetFeedMotion(_direction, _side, _feed_pos).type;
+                SetFeedCollider();
+                SetFeedAnimation();
+            }
+        } else if (_feed_state == eFEED_STATE.FEEDING) {
+            if (!_sprite.AnimationCheckPlay()) {
+                _turn_animation = false;
+                _specific_feeding = false;
+                Boobs.eFEED_TYPE type = _parent_pig._boobs.GetFeedMotion(_direction, _side, _feed_pos).type;
+                if (_parent_pig._feed_state == ParentPig.eFEED.TROUBLE_START) {
+                    // ミルクが出ないので母豚がもぞもぞし、押し出される
+                    float angle = Utils.GetAngle(_parent_pig.transform.localPosition, transform.localPosition);
+                    eSIDE pushed_to = GetFeedPushedTo(angle);
+                    if (pushed_to != eSIDE.IGNORE) {
+                        _feed_state = eFEED_STATE.PUSHED;
+                        if (!_feelings._visible && UnityEngine.Random.Range(0, 2) == 0) {
+                            _feelings.FeelingsSweat(2);
+                        }
+                        SetFeedPushedAnimation(UnityEngine.Random.Range(1f, 1.5f), pushed_to);
+                        return;
+                    }
+                }
+                if (_feed_type != Boobs.eFEED_TYPE.NORMAL && type != Boobs.eFEED_TYPE.NORMAL && type != _feed_type) {
+                    // 乳首の向きが変わったので体勢を変える
+                    SetFeedChgAnimation(1f, _feed_type);
+                    _feed_type = type;
+                    SetFeedCollider();
+                } else if (_feed_type != Boobs.eFEED_TYPE.NORMAL && UnityEngine.Random.Range(0, 30) == 15) {
+                    _specific_feeding = true;
+                    SetFeedSpecificAnimation();
+                } else {
+                    SetFeedAnimation();
+                }
+                SetFeelingHeart(2, 40);
+            }
+        } else if (_feed_state == eFEED_STATE.PUSHED) {
+            // 押されている間のフレームを覚えておき、続けて押されたらそこから揺れ直す
+            if (_sprite.AnimationCheckPlay()) {
+                _pushed_frame = GetFrameNow(_sprite);
+            } else {
+                _pushed_frame = 0;
+                _feed_state = eFEED_STATE.FEEDING;
+                SetFeedAnimation();
+            }
+        }
+    }
+
+    /////////////////////////
+    // ROLLING処理         //
+    /////////////////////////
+    void OnRolling()
+    {
+        // Rolls slide toward _target at _rolling_speed. A longer roll loops its middle clip until
+        // it arrives, then plays its end clip; a crouch lasts as long as a sibling rides on top.
+        transform.localPosition = Vector2.MoveTowards(transform.localPosition, _target, _rolling_speed * Time.deltaTime);
+
+        if (_sprite.AnimationCheckPlay()) {
+            return;
+        }
+
+        bool turn = (_rolling_longer_type == _gROLLING_LONGER_TURN);
+        if (_rolling_state == eROLLING_STATE.ROLLING_LONGER_START) {
+            _rolling_state = eROLLING_STATE.ROLLING_LONGER;
+            if (turn) {
+                SetRollingTurnLongerAnimation(_rolling_dir[0], _rolling_dir[1], _rolling_dir[2], Mathf.Abs(_rolling_long_turn_speed));
+            } else {
+                SetRollingLongerAnimation(_rolling_creep_side);
+            }
+        } else if (_rolling_state == eROLLING_STATE.ROLLING_LONGER) {
+            if (Vector2.Distance(transform.localPosition, _target) > 1.0f) {
+                if (turn) {
+                    SetRollingTurnLongerAnimation(_rolling_dir[0], _rolling_dir[1], _rolling_dir[2], Mathf.Abs(_rolling_long_turn_speed));
+                } else {
+                    SetRollingLongerAnimation(_rolling_creep_side);
+                }
+            } else {
+                _rolling_state = eROLLING_STATE.ROLLING_LONGER_END;
+                if (turn) {
+                    SetRollingTurnLongerEndAnimation(_rolling_dir[0], _rolling_dir[1], _rolling_dir[2], _rolling_long_turn_speed);
+                } else {
+                    SetRollingLongerEndAnimation(_rolling_to, _rolling_creep_side);
+                }
+            }
+        } else if (_rolling_state == eROLLING_STATE.CLOUCHY_START) {
+            if (_geton_obj != null) {
+                // 乗られている間はうずくまったまま
+                SetClouchyAnimation();
+            } else {
+                _rolling_state = eROLLING_STATE.CLOUCHY_END;
+                SetClouchyEndAnimation(UnityEngine.Random.Range(0, 2) == 0);
+            }
+        } else {
+            // 転がり終了
+            _rolling_state = eROLLING_STATE.NONE;
+            _rolling_longer_type = _gROLLING_LONGER_NORMAL;
+            _face_dir = PigAnimation.eFACE_DIR.FRONT;
+            SetPartsHideDefault();
+            SetStayCollider();
+            Utils.TurnTo(_side, transform);
+            StartStay(_face_dir);
+        }
+    }
+
+    /////////////////////////
+    // HIBER処理           //
+    /////////////////////////
+    void OnHiber()
+    {
+        if (_hiber_to_stand) {
+            // 起き上がりが終わったら立つ
+            if (!_upper_sprite.AnimationCheckPlay()) {
+                _hiber_to_stand = false;
+                _state = eSTATE.STAY;
+                _stay_state = eSTAY.NORMAL;
+                _sleep_pose = PigAnimation.eSLEEP_POSE.IGNORE;
+                _face_dir = PigAnimation.eFACE_DIR.FRONT;
+                SetPartsHideDefault();
+                SetUpperShadowDefault();
+                SetStayCollider();
+                StartStay(_face_dir);
+                _feelings.FeelingsHeart(_direction, 1, 1.0f);
+                _pm._status.UnlockCallback();
+            }
+        } else if (_pm._tab == PigManager.eTAB.MODE_2) {
+            // ステータス画面では自分の遊び位置で眠る
+            transform.localPosition = Vector2.MoveTowards(transform.localPosition, _play_area.GetPlayPos(no, true), 100 * Time.deltaTime);
+        }
+    }
 
     /////////////////////
     // STAY_GRAB処理   //
@@ -607,9 +1224,9 @@ public partial class LittlePig : Pig
     protected override	int	GetStayPlayCount()
     {
         // The integer overload of Random.Range excludes its upper bound. That gives 1 to 3 loops
-        // when the App_Main check fails, 1 or 2 while a teat target is set, and the base count
+        // when the d.IsMaster check fails, 1 or 2 while a teat target is set, and the base count
         // otherwise.
-        if (!App_Main.IsMaster(DATA_ID, STUP_DW, 0)) {
+        if (!d.IsMaster(DATA_ID, STUP_DW, 0)) {
             return UnityEngine.Random.Range(1, 4);
         }
 
@@ -738,7 +1355,7 @@ public partial class LittlePig : Pig
                                 ret = false;
                             }
                             break;
-                        } else if (_pm._tab != PuzzleManager.eTAB.TAB_MAIN) {
+                        } else if (_pm._tab != PigManager.eTAB.MODE_1) {
                             StatusButton    status_button = hit.collider.gameObject.GetComponent<StatusButton>();
                             if (status_button != null) {
                                 if (!status_button.running || (status_button._table_state == Table.eTABLE_STATE.CONCAVE)) {

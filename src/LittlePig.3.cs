@@ -1,4 +1,3 @@
-using NorrovanTool;
 using UnityEngine;
 
 public partial class LittlePig : Pig
@@ -588,11 +587,54 @@ public partial class LittlePig : Pig
         return ret;
     }
 
+    public void RequestSearchPath()
+    {
+        // ボタンが動いたので、目的地までの迂回路を探し直す
+        if (_force_target.pos == Vector2.zero || _state == eSTATE.FEED || _climb)
+        {
+            return;
+        }
+        _chk_collision_side = ChkShortestPath();
+        if (IsMove() && _feed_go_boobs_state == eFEED_GO_BOOBS_STATE.NONE)
+        {
+            ContinueGotoScreen();
+        }
+    }
+
+    public bool IsAdequatePosition()
+    {
+        // 遊びエリアの自分の位置（イベント中は PlayArea がイベントの位置に置く）にいる
+        if (0.1f > Vector2.Distance(transform.localPosition, _play_area.GetPlayPos(no, true)))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public void ClearEvent()
+    {
+        // イベントのために向かっていた遊びエリアを目的地から外し、座り込み・覗き込みを早めに終える
+        if (!running)
+        {
+            return;
+        }
+        if (_sub_state == Pig.eSUB_STATE.TRACKING_FORCE && _force_target.purpose == Utils.ePURPOSE.PLAY_AREA)
+        {
+            _sub_state = Pig.eSUB_STATE.NORMAL;
+            _force_target.Ignore();
+            _chk_collision_side = ExObject.eSIDE.IGNORE;
+        }
+        if (_state == eSTATE.STAY && (_stay_state == eSTAY.SITTING || (_stay_state == eSTAY.LOOKIN && _enter_box == null)) && _play_count > 1)
+        {
+            _play_count = 1;
+        }
+    }
+
     int GetParentChaseParts()
     {
         int ret = 0;
         Vector2 target_pos = AreaLimit._screen_center;  
-        int[] list = new int[] { (int)ePARTS.TAIL, (int)ePARTS.EARL, (int)ePARTS.BODY, (int)ePARTS.LEG_FR, (int)ePARTS.LEG_BL };
+        int[] list = new int[] { (int)ePARTS.TAIL, (int)ePARTS.EAR_L, (int)ePARTS.BODY, (int)ePARTS.FOREFOOT_R, (int)ePARTS.BACKFOOT_L };
         float[] dis = new float[]
         {
             (int)Vector2.Distance(target_pos, _parent_pig.PartsPos((Pig.ePARTS)list[0])),
@@ -698,7 +740,7 @@ public partial class LittlePig : Pig
             }
 
 
-            if (_state == eSTATE.STAY && _stay_state == eSTAY.NONE)
+            if (_state == eSTATE.STAY && _stay_state == eSTAY.NORMAL)
             {
                 _play_count = _play_count > 1 ? 1 : _play_count;
             }
@@ -773,6 +815,97 @@ public partial class LittlePig : Pig
             _sleep_countdown = 9999;
         }
     }
+    protected override void Sleeping()
+    {
+        // 母豚が起きたら、子豚もそろそろ起きる
+        if (_parent_pig._state != eSTATE.SLEEP && _parent_pig._state != eSTATE.FEED && _play_count > 3)
+        {
+            _play_count = Random.Range(1, 4);
+        }
+        if (!_feelings._visible && Random.Range(0, 8) == 3)
+        {
+            _feelings.FeelingsBubble(_direction, 2, 0.8f);
+        }
+    }
+
+    protected override eSTATE GetNextState()
+    {
+        eSTATE ret = eSTATE.STAY;
+        if (_reserved_state != eSTATE.NONE)
+        {
+            ret = _reserved_state;
+            _reserved_state = eSTATE.NONE;
+        }
+        else if (!d.IsMaster(DATA_ID, WALK_FR, 0))
+        {
+            // まだ歩けない
+            ret = eSTATE.STAY;
+        }
+        else if (_state == eSTATE.STAY)
+        {
+            int rand = Random.Range(0, 6);
+            if (rand <= 1)
+            {
+                ret = eSTATE.STAY;
+            }
+            else if (rand <= 2)
+            {
+                ret = eSTATE.TURN;
+            }
+            else if (_sub_state == eSUB_STATE.EXCITING && IsValidRun())
+            {
+                ret = (Random.Range(0, 2) == 0) ? eSTATE.RUN : eSTATE.DASH;
+            }
+            else
+            {
+                ret = eSTATE.WALK;
+            }
+        }
+        else if (_state == eSTATE.WALK)
+        {
+            int rand = Random.Range(0, 10);
+            if (rand <= 3)
+            {
+                ret = (_sub_state == eSUB_STATE.EXCITING && IsValidRun()) ? eSTATE.RUN : eSTATE.WALK;
+            }
+            else if (rand <= 5)
+            {
+                ret = eSTATE.TURN;
+            }
+        }
+        else if (_state == eSTATE.RUN || _state == eSTATE.DASH)
+        {
+            int rand = Random.Range(0, 8);
+            if (rand <= 3)
+            {
+                ret = IsValidRun() ? _state : eSTATE.WALK;
+            }
+            else if (rand <= 5)
+            {
+                ret = eSTATE.TURN;
+            }
+        }
+        else if (_state == eSTATE.TURN)
+        {
+            if (Random.Range(0, 4) <= 2)
+            {
+                if (_prev_state == eSTATE.WALK || _prev_state == eSTATE.STAY)
+                {
+                    ret = _prev_state;
+                }
+                else if (_prev_state == eSTATE.RUN || _prev_state == eSTATE.DASH)
+                {
+                    ret = IsValidRun() ? _prev_state : eSTATE.WALK;
+                }
+            }
+            else
+            {
+                ret = eSTATE.TURN;
+            }
+        }
+        return ret;
+    }
+
     protected override float SetWalkSpeed()
     {
         return Random.Range(5, 10);
@@ -813,7 +946,7 @@ public partial class LittlePig : Pig
     protected override bool IsPossibleToSitting(PigAnimation.eFACE_DIR now)
     {
         if ((_state == eSTATE.WALK) ||
-            (_state == eSTATE.STAY && (_stay_state == eSTAY.NONE ||
+            (_state == eSTATE.STAY && (_stay_state == eSTAY.NORMAL ||
                                        _stay_state == eSTAY.STRUGGLE || Tag(eSTAY.TAG_SITTING, _stay_state)))
             )
         {
@@ -834,6 +967,15 @@ public partial class LittlePig : Pig
             {
                 return true;
             }
+        }
+        return false;
+    }
+
+    public bool IsMove()
+    {
+        if (_state == eSTATE.WALK || _state == eSTATE.RUN || _state == eSTATE.DASH)
+        {
+            return true;
         }
         return false;
     }

@@ -115,6 +115,475 @@ public partial class LittlePig : Pig {
 		SetLookinEnd(_upper_shadow     , _direction, time);
 	}
 
+	/// <summary>
+	/// Stay idles on one of the face's stay patterns; a piglet about to sleep idles slower.
+	/// </summary>
+	protected override void SetStayAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR face_dir){
+		float time = UnityEngine.Random.Range(0.9f, 1.2f);
+		int pattern = UnityEngine.Random.Range(0, _gSTAY_PATTERN_NUM[(int)face_dir]);
+		if(_reserved_state == ExObject.eSTATE.SLEEP)time *= 0.8f;
+		SetStay(_sprite     , dir, face_dir, pattern, time, 1);
+		SetStay(_upper_sprite     , dir, face_dir, pattern, time, 1);
+		SetStay(_shadow     , dir, face_dir, pattern, time, 1);
+		SetStay(_upper_shadow     , dir, face_dir, pattern, time, 1);
+	}
+	
+	protected override void SetStayChgAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR from, PigAnimation.eFACE_DIR to){
+		float time = 0.9f;
+		SetStayChg(_sprite     , dir, from, to, time, 1);
+		SetStayChg(_upper_sprite     , dir, from, to, time, 1);
+		SetStayChg(_shadow     , dir, from, to, time, 1);
+		SetStayChg(_upper_shadow     , dir, from, to, time, 1);
+	}
+	
+	/// <summary>
+	/// The walk clip follows the walking speed, so a piglet at speed 10 plays at 0.9 + 0.1.
+	/// </summary>
+	protected override void SetWalkAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR face_dir, int initial_frame, int end_minus_frame){
+		float time = _walk_speed * 0.01f + 0.9f;
+		SetWalk(_sprite     , initial_frame, end_minus_frame, dir, face_dir, time, 1);
+		SetWalk(_upper_sprite     , initial_frame, end_minus_frame, dir, face_dir, time, 1);
+		SetWalk(_shadow     , initial_frame, end_minus_frame, dir, face_dir, time, 1);
+		SetWalk(_upper_shadow     , initial_frame, end_minus_frame, dir, face_dir, time, 1);
+	}
+	
+	protected override void SetWalkChgAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR from, PigAnimation.eFACE_DIR to){
+		float time = _walk_speed * 0.01f + 0.9f;
+		SetWalkChg(_sprite     , dir, from, to, time, 1);
+		SetWalkChg(_upper_sprite     , dir, from, to, time, 1);
+		SetWalkChg(_shadow     , dir, from, to, time, 1);
+		SetWalkChg(_upper_shadow     , dir, from, to, time, 1);
+	}
+	
+	protected override int GetWalkChgFrame(ExObject.eDIR dir, PigAnimation.eFACE_DIR from, PigAnimation.eFACE_DIR to){
+		return GetWalkChgFrame(_sprite, dir, from, to);
+	}
+	
+	protected override void SetRunAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR face_dir){
+		float time = _walk_speed * 0.02f + 0.8f;
+		SetRun(_sprite     , dir, face_dir, time, 1);
+		SetRun(_upper_sprite     , dir, face_dir, time, 1);
+		SetRun(_shadow     , dir, face_dir, time, 1);
+		SetRun(_upper_shadow     , dir, face_dir, time, 1);
+	}
+	
+	protected override void SetRunChgAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR from, PigAnimation.eFACE_DIR to){
+		float time = _walk_speed * 0.02f + 0.8f;
+		SetRunChg(_sprite     , dir, from, to, time, 1);
+		SetRunChg(_upper_sprite     , dir, from, to, time, 1);
+		SetRunChg(_shadow     , dir, from, to, time, 1);
+		SetRunChg(_upper_shadow     , dir, from, to, time, 1);
+	}
+	
+	/// <summary>
+	/// A piglet turns with its own short turn clip, from _prev_direction to _direction.
+	/// </summary>
+	protected override void SetTurnAnimation(){
+		float time = 1f;
+		SetLittlePigTurn(_sprite     , _prev_direction, _direction, _side, _face_dir, time);
+		SetLittlePigTurn(_upper_sprite     , _prev_direction, _direction, _side, _face_dir, time);
+		SetLittlePigTurn(_shadow     , _prev_direction, _direction, _side, _face_dir, time);
+		SetLittlePigTurn(_upper_shadow     , _prev_direction, _direction, _side, _face_dir, time);
+	}
+	
+	/// <summary>
+	/// The turn after a dash plays the same clip half again as fast.
+	/// </summary>
+	protected void SetFastTurnAnimation(){
+		float time = 1.5f;
+		SetLittlePigTurn(_sprite     , _prev_direction, _direction, _side, _face_dir, time);
+		SetLittlePigTurn(_upper_sprite     , _prev_direction, _direction, _side, _face_dir, time);
+		SetLittlePigTurn(_shadow     , _prev_direction, _direction, _side, _face_dir, time);
+		SetLittlePigTurn(_upper_shadow     , _prev_direction, _direction, _side, _face_dir, time);
+	}
+	
+	protected override void SetRunTurnAnimation(){
+		float time = _walk_speed * 0.02f + 0.7f;
+		SetRunTurn(_sprite     , _prev_direction, _direction, _side, _face_dir, time);
+		SetRunTurn(_upper_sprite     , _prev_direction, _direction, _side, _face_dir, time);
+		SetRunTurn(_shadow     , _prev_direction, _direction, _side, _face_dir, time);
+		SetRunTurn(_upper_shadow     , _prev_direction, _direction, _side, _face_dir, time);
+	}
+	
+	protected override void SetDashAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR face_dir){
+		float time = 1.2f;
+		SetDash(_sprite     , dir, face_dir, time, 1);
+		SetDash(_upper_sprite     , dir, face_dir, time, 1);
+		SetDash(_shadow     , dir, face_dir, time, 1);
+		SetDash(_upper_shadow     , dir, face_dir, time, 1);
+	}
+	
+	protected override void SetDashChgAnimation(ExObject.eDIR dir, PigAnimation.eFACE_DIR f, PigAnimation.eFACE_DIR to_f){
+		float time = 1.2f;
+		SetDashChg(_sprite     , dir, f, to_f, time, 1);
+		SetDashChg(_upper_sprite     , dir, f, to_f, time, 1);
+		SetDashChg(_shadow     , dir, f, to_f, time, 1);
+		SetDashChg(_upper_shadow     , dir, f, to_f, time, 1);
+	}
+	
+	/// <summary>
+	/// The dash turn is part of the run clip of the direction the piglet turns from.
+	/// </summary>
+	protected override void SetDashTurnAnimation(){
+		float time = 1.2f;
+		SetDashTurn(_sprite     , _prev_direction, _face_dir, time);
+		SetDashTurn(_upper_sprite     , _prev_direction, _face_dir, time);
+		SetDashTurn(_shadow     , _prev_direction, _face_dir, time);
+		SetDashTurn(_upper_shadow     , _prev_direction, _face_dir, time);
+	}
+	
+	/// <summary>
+	/// The piglet sleep clips take the pose chosen in StartSleep; `from` is not used by them.
+	/// </summary>
+	protected override void SetSleepToAnimation(PigAnimation.eSLEEP_POSE from){
+		float time = 0.8f;
+		SetLittlePigSleepTo(_sprite     , _direction, _sleep_pose, time);
+		SetLittlePigSleepTo(_upper_sprite     , _direction, _sleep_pose, time);
+		SetLittlePigSleepTo(_shadow     , _direction, _sleep_pose, time);
+		SetLittlePigSleepTo(_upper_shadow     , _direction, _sleep_pose, time);
+	}
+	
+	protected override void SetSleepAnimation(){
+		float time = 0.5f;
+		SetLittlePigSleep(_sprite     , _direction, _sleep_pose, time, 1);
+		SetLittlePigSleep(_upper_sprite     , _direction, _sleep_pose, time, 1);
+		SetLittlePigSleep(_shadow     , _direction, _sleep_pose, time, 1);
+		SetLittlePigSleep(_upper_shadow     , _direction, _sleep_pose, time, 1);
+	}
+	
+	protected override void SetWakeupAnimation(){
+		float time = 0.8f;
+		SetLittlePigWakeup(_sprite     , _direction, _sleep_pose, time);
+		SetLittlePigWakeup(_upper_sprite     , _direction, _sleep_pose, time);
+		SetLittlePigWakeup(_shadow     , _direction, _sleep_pose, time);
+		SetLittlePigWakeup(_upper_shadow     , _direction, _sleep_pose, time);
+	}
+	
+	/// <summary>
+	/// Hibernation holds one frame of the sleep clip, as the sow's does.
+	/// </summary>
+	private void SetHibernationAnimation(){
+		SetHibernation(_sprite);
+		SetHibernation(_upper_sprite);
+		SetHibernation(_shadow);
+		SetHibernation(_upper_shadow);
+	}
+	
+	/// <summary>
+	/// The grab clips follow the face: FRONT plays the side-on grab, any other face the one from
+	/// behind. The end clip is the start clip played backward.
+	/// </summary>
+	protected void SetGrabStartAnimation(){
+		float time = 1f;
+		SetGrabStart(_sprite     , _direction, _face_dir, time);
+		SetGrabStart(_upper_sprite     , _direction, _face_dir, time);
+		SetGrabStart(_shadow     , _direction, _face_dir, time);
+		SetGrabStart(_upper_shadow     , _direction, _face_dir, time);
+	}
+	
+	protected void SetGrabAnimation(){
+		float time = 1f;
+		SetGrab(_sprite     , _direction, _face_dir, time);
+		SetGrab(_upper_sprite     , _direction, _face_dir, time);
+		SetGrab(_shadow     , _direction, _face_dir, time);
+		SetGrab(_upper_shadow     , _direction, _face_dir, time);
+	}
+	
+	protected void SetGrabWalkAnimation(){
+		float time = 1f;
+		SetGrabWalk(_sprite     , _direction, _face_dir, time);
+		SetGrabWalk(_upper_sprite     , _direction, _face_dir, time);
+		SetGrabWalk(_shadow     , _direction, _face_dir, time);
+		SetGrabWalk(_upper_shadow     , _direction, _face_dir, time);
+	}
+	
+	protected void SetGrabEndAnimation(){
+		float time = 1f;
+		SetGrabEnd(_sprite     , _direction, _face_dir, time);
+		SetGrabEnd(_upper_sprite     , _direction, _face_dir, time);
+		SetGrabEnd(_shadow     , _direction, _face_dir, time);
+		SetGrabEnd(_upper_shadow     , _direction, _face_dir, time);
+	}
+	
+	protected void SetJumpAnimation(){
+		float time = 1f;
+		SetJump(_sprite     , _direction, _face_dir, time, 1);
+		SetJump(_upper_sprite     , _direction, _face_dir, time, 1);
+		SetJump(_shadow     , _direction, _face_dir, time, 1);
+		SetJump(_upper_shadow     , _direction, _face_dir, time, 1);
+	}
+	
+	protected void SetPlayfulAnimation(){
+		float time = 1f;
+		SetPlayful(_sprite     , _direction, _face_dir, time, 1);
+		SetPlayful(_upper_sprite     , _direction, _face_dir, time, 1);
+		SetPlayful(_shadow     , _direction, _face_dir, time, 1);
+		SetPlayful(_upper_shadow     , _direction, _face_dir, time, 1);
+	}
+	
+	protected void SetPlayfulType1Animation(){
+		float time = 1f;
+		SetPlayfulType1(_sprite     , _direction, time, 1);
+		SetPlayfulType1(_upper_sprite     , _direction, time, 1);
+		SetPlayfulType1(_shadow     , _direction, time, 1);
+		SetPlayfulType1(_upper_shadow     , _direction, time, 1);
+	}
+	
+	protected void SetPlayfulType2Animation(){
+		float time = 1f;
+		SetPlayfulType2(_sprite     , _direction, time, 1);
+		SetPlayfulType2(_upper_sprite     , _direction, time, 1);
+		SetPlayfulType2(_shadow     , _direction, time, 1);
+		SetPlayfulType2(_upper_shadow     , _direction, time, 1);
+	}
+	
+	/// <summary>
+	/// The playful turn plays from the clip of prev_dir; the caller has already set the new
+	/// direction.
+	/// </summary>
+	protected void SetPlayfulTurnAnimation(ExObject.eDIR dir, ExObject.eDIR prev_dir, ExObject.eSIDE side){
+		float time = 1f;
+		SetPlayfulTurn(_sprite     , dir, prev_dir, side, time);
+		SetPlayfulTurn(_upper_sprite     , dir, prev_dir, side, time);
+		SetPlayfulTurn(_shadow     , dir, prev_dir, side, time);
+		SetPlayfulTurn(_upper_shadow     , dir, prev_dir, side, time);
+	}
+	
+	protected void SetGetOnAnimation(){
+		float time = 1f;
+		SetGetOn(_sprite     , _direction, time);
+		SetGetOn(_upper_sprite     , _direction, time);
+		SetGetOn(_shadow     , _direction, time);
+		SetGetOn(_upper_shadow     , _direction, time);
+	}
+	
+	protected void SetGetOnTurnAnimation(ExObject.eDIR prev_dir, ExObject.eDIR dir, ExObject.eSIDE side){
+		float time = 1f;
+		SetGetOnTurn(_sprite     , prev_dir, dir, side, time);
+		SetGetOnTurn(_upper_sprite     , prev_dir, dir, side, time);
+		SetGetOnTurn(_shadow     , prev_dir, dir, side, time);
+		SetGetOnTurn(_upper_shadow     , prev_dir, dir, side, time);
+	}
+	
+	protected void SetGetOffAnimation(){
+		float time = 1f;
+		SetGetOff(_sprite     , _direction, time);
+		SetGetOff(_upper_sprite     , _direction, time);
+		SetGetOff(_shadow     , _direction, time);
+		SetGetOff(_upper_shadow     , _direction, time);
+	}
+	
+	protected void SetCreepAnimation(){
+		float time = 1f;
+		SetCreep(_sprite     , _direction, time, 1);
+		SetCreep(_upper_sprite     , _direction, time, 1);
+		SetCreep(_shadow     , _direction, time, 1);
+		SetCreep(_upper_shadow     , _direction, time, 1);
+	}
+	
+	protected void SetCreep2Animation(){
+		float time = 1f;
+		SetCreep2(_sprite     , _direction, time, 1);
+		SetCreep2(_upper_sprite     , _direction, time, 1);
+		SetCreep2(_shadow     , _direction, time, 1);
+		SetCreep2(_upper_shadow     , _direction, time, 1);
+	}
+	
+	/// <summary>
+	/// Called right after SetDirection, so the creep turns from _prev_direction to _direction.
+	/// </summary>
+	protected void SetCreepTurnAnimation(){
+		float time = 1f;
+		SetCreepTurn(_sprite     , _prev_direction, _direction, _side, time);
+		SetCreepTurn(_upper_sprite     , _prev_direction, _direction, _side, time);
+		SetCreepTurn(_shadow     , _prev_direction, _direction, _side, time);
+		SetCreepTurn(_upper_shadow     , _prev_direction, _direction, _side, time);
+	}
+	
+	/// <summary>
+	/// A NORMAL teat motion plays the piglet's own feed clip; a typed one plays the clip that goes
+	/// with the sow's direction and the teat.
+	/// </summary>
+	protected void SetStartFeedAnimation(){
+		float time = 1f;
+		Boobs.sFeedMotion motion = _parent_pig._boobs.GetFeedMotion(_direction, _side, _feed_pos);
+		if(motion.type == Boobs.eFEED_TYPE.NORMAL){
+			SetStartFeed(_sprite     , _direction, _feed_pos, time);
+			SetStartFeed(_upper_sprite     , _direction, _feed_pos, time);
+			SetStartFeed(_shadow     , _direction, _feed_pos, time);
+			SetStartFeed(_upper_shadow     , _direction, _feed_pos, time);
+		}else{
+			SetStartFeedType(_sprite     , _parent_pig._direction, _parent_pig._side, _feed_pos, time);
+			SetStartFeedType(_upper_sprite     , _parent_pig._direction, _parent_pig._side, _feed_pos, time);
+			SetStartFeedType(_shadow     , _parent_pig._direction, _parent_pig._side, _feed_pos, time);
+			SetStartFeedType(_upper_shadow     , _parent_pig._direction, _parent_pig._side, _feed_pos, time);
+		}
+	}
+	
+	/// <summary>
+	/// One loop of suckling, with the clip of the current feed type.
+	/// </summary>
+	private void SetFeedAnimation(){
+		float time = 1f;
+		if(_feed_type == Boobs.eFEED_TYPE.NORMAL){
+			SetFeed(_sprite     , _direction, _feed_pos, time, 1);
+			SetFeed(_upper_sprite     , _direction, _feed_pos, time, 1);
+			SetFeed(_shadow     , _direction, _feed_pos, time, 1);
+			SetFeed(_upper_shadow     , _direction, _feed_pos, time, 1);
+		}else{
+			SetFeedType(_sprite     , _parent_pig._direction, _feed_pos, _feed_type, time, 1);
+			SetFeedType(_upper_sprite     , _parent_pig._direction, _feed_pos, _feed_type, time, 1);
+			SetFeedType(_shadow     , _parent_pig._direction, _feed_pos, _feed_type, time, 1);
+			SetFeedType(_upper_shadow     , _parent_pig._direction, _feed_pos, _feed_type, time, 1);
+		}
+	}
+	
+	private void SetFeedSpecificAnimation(){
+		float time = 1f;
+		SetFeedSpecific(_sprite     , _parent_pig._direction, _feed_pos, time);
+		SetFeedSpecific(_upper_sprite     , _parent_pig._direction, _feed_pos, time);
+		SetFeedSpecific(_shadow     , _parent_pig._direction, _feed_pos, time);
+		SetFeedSpecific(_upper_shadow     , _parent_pig._direction, _feed_pos, time);
+	}
+	
+	/// <summary>
+	/// The change between the A and B feed poses; from B the clip plays backward.
+	/// </summary>
+	protected void SetFeedChgAnimation(float time, Boobs.eFEED_TYPE from){
+		SetFeedChg(_sprite     , _parent_pig._direction, _feed_pos, from, time);
+		SetFeedChg(_upper_sprite     , _parent_pig._direction, _feed_pos, from, time);
+		SetFeedChg(_shadow     , _parent_pig._direction, _feed_pos, from, time);
+		SetFeedChg(_upper_shadow     , _parent_pig._direction, _feed_pos, from, time);
+	}
+	
+	/// <summary>
+	/// The push sways toward pushed_to and back. It starts from _pushed_frame, so a push that
+	/// lands while the last one still plays carries on from the frame it had reached.
+	/// </summary>
+	protected void SetFeedPushedAnimation(float time, ExObject.eSIDE pushed_to){
+		Script_SpriteStudio_Root.PlayStyle style = Script_SpriteStudio_Root.PlayStyle.PINGPONG;
+		SetFeedPushed(_sprite     , _pushed_frame, style, _direction, _feed_pos, pushed_to, time);
+		SetFeedPushed(_upper_sprite     , _pushed_frame, style, _direction, _feed_pos, pushed_to, time);
+		SetFeedPushed(_shadow     , _pushed_frame, style, _direction, _feed_pos, pushed_to, time);
+		SetFeedPushed(_upper_shadow     , _pushed_frame, style, _direction, _feed_pos, pushed_to, time);
+	}
+	
+	protected void SetRollingAnimation(ExObject.eSIDE rolling_to){
+		float time = 1f;
+		SetRolling(_sprite     , _direction, rolling_to, time);
+		SetRolling(_upper_sprite     , _direction, rolling_to, time);
+		SetRolling(_shadow     , _direction, rolling_to, time);
+		SetRolling(_upper_shadow     , _direction, rolling_to, time);
+	}
+	
+	/// <summary>
+	/// The first slide clip has no side of its own; rolling_to is kept for the callers' symmetry
+	/// with SetRollingSlide2Animation.
+	/// </summary>
+	protected void SetRollingSlide1Animation(ExObject.eSIDE rolling_to){
+		float time = 1f;
+		SetRollingSlide1(_sprite     , _direction, time);
+		SetRollingSlide1(_upper_sprite     , _direction, time);
+		SetRollingSlide1(_shadow     , _direction, time);
+		SetRollingSlide1(_upper_shadow     , _direction, time);
+	}
+	
+	protected void SetRollingSlide2Animation(ExObject.eSIDE rolling_to){
+		float time = 1f;
+		SetRollingSlide2(_sprite     , _direction, rolling_to, time);
+		SetRollingSlide2(_upper_sprite     , _direction, rolling_to, time);
+		SetRollingSlide2(_shadow     , _direction, rolling_to, time);
+		SetRollingSlide2(_upper_shadow     , _direction, rolling_to, time);
+	}
+	
+	/// <summary>
+	/// The rolling turn clips come from the direction the roll starts in (anim_dir); a negative
+	/// speed plays them backward.
+	/// </summary>
+	protected void SetRollingTurnAnimation(ExObject.eDIR anim_dir, ExObject.eDIR dir_1, ExObject.eDIR dir_2, float speed){
+		SetRollingTurn(_sprite     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurn(_upper_sprite     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurn(_shadow     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurn(_upper_shadow     , anim_dir, dir_1, dir_2, speed);
+	}
+	
+	protected void SetRollingTurnLongerStartAnimation(ExObject.eDIR anim_dir, ExObject.eDIR dir_1, ExObject.eDIR dir_2, float speed){
+		SetRollingTurnLongerStart(_sprite     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurnLongerStart(_upper_sprite     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurnLongerStart(_shadow     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurnLongerStart(_upper_shadow     , anim_dir, dir_1, dir_2, speed);
+	}
+	
+	private void SetRollingTurnLongerAnimation(ExObject.eDIR anim_dir, ExObject.eDIR dir_1, ExObject.eDIR dir_2, float speed){
+		SetRollingTurnLonger(_sprite     , anim_dir, dir_1, dir_2, speed, 1);
+		SetRollingTurnLonger(_upper_sprite     , anim_dir, dir_1, dir_2, speed, 1);
+		SetRollingTurnLonger(_shadow     , anim_dir, dir_1, dir_2, speed, 1);
+		SetRollingTurnLonger(_upper_shadow     , anim_dir, dir_1, dir_2, speed, 1);
+	}
+	
+	private void SetRollingTurnLongerEndAnimation(ExObject.eDIR anim_dir, ExObject.eDIR dir_1, ExObject.eDIR dir_2, float speed){
+		SetRollingTurnLongerEnd(_sprite     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurnLongerEnd(_upper_sprite     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurnLongerEnd(_shadow     , anim_dir, dir_1, dir_2, speed);
+		SetRollingTurnLongerEnd(_upper_shadow     , anim_dir, dir_1, dir_2, speed);
+	}
+	
+	protected void SetRollingLongerStartAnimation(ExObject.eSIDE rolling_to, bool creep_side){
+		float time = 1f;
+		SetRollingLongerStart(_sprite     , _direction, rolling_to, creep_side, time);
+		SetRollingLongerStart(_upper_sprite     , _direction, rolling_to, creep_side, time);
+		SetRollingLongerStart(_shadow     , _direction, rolling_to, creep_side, time);
+		SetRollingLongerStart(_upper_shadow     , _direction, rolling_to, creep_side, time);
+	}
+	
+	private void SetRollingLongerAnimation(bool creep_side){
+		float time = 1f;
+		SetRollingLonger(_sprite     , _direction, creep_side, time, 1);
+		SetRollingLonger(_upper_sprite     , _direction, creep_side, time, 1);
+		SetRollingLonger(_shadow     , _direction, creep_side, time, 1);
+		SetRollingLonger(_upper_shadow     , _direction, creep_side, time, 1);
+	}
+	
+	private void SetRollingLongerEndAnimation(ExObject.eSIDE rolling_to, bool creep_side){
+		float time = 1f;
+		SetRollingLongerEnd(_sprite     , _direction, rolling_to, creep_side, time);
+		SetRollingLongerEnd(_upper_sprite     , _direction, rolling_to, creep_side, time);
+		SetRollingLongerEnd(_shadow     , _direction, rolling_to, creep_side, time);
+		SetRollingLongerEnd(_upper_shadow     , _direction, rolling_to, creep_side, time);
+	}
+	
+	protected void SetRollingForwardAnimation(){
+		float time = 1f;
+		SetRollingForward(_sprite     , _direction, time);
+		SetRollingForward(_upper_sprite     , _direction, time);
+		SetRollingForward(_shadow     , _direction, time);
+		SetRollingForward(_upper_shadow     , _direction, time);
+	}
+	
+	protected void SetClouchyStartAnimation(){
+		float time = 1f;
+		SetClouchyStart(_sprite     , _direction, time);
+		SetClouchyStart(_upper_sprite     , _direction, time);
+		SetClouchyStart(_shadow     , _direction, time);
+		SetClouchyStart(_upper_shadow     , _direction, time);
+	}
+	
+	private void SetClouchyAnimation(){
+		float time = 1f;
+		SetClouchy(_sprite     , _direction, time);
+		SetClouchy(_upper_sprite     , _direction, time);
+		SetClouchy(_shadow     , _direction, time);
+		SetClouchy(_upper_shadow     , _direction, time);
+	}
+	
+	private void SetClouchyEndAnimation(bool rewind){
+		float time = 1f;
+		SetClouchyEnd(_sprite     , _direction, time, rewind);
+		SetClouchyEnd(_upper_sprite     , _direction, time, rewind);
+		SetClouchyEnd(_shadow     , _direction, time, rewind);
+		SetClouchyEnd(_upper_shadow     , _direction, time, rewind);
+	}
+
 	protected override void SetTurnCollider(){
 		// Nothing happens while _end_frame is 0 or less. Otherwise PigCollider gets the old and
 		// new direction and side, the sprite's current frame and the frame span. For example,
@@ -146,6 +615,13 @@ public partial class LittlePig : Pig {
 	protected override void SetSleepCollider(){
 	}
 	
+	/// <summary>
+	/// Going to sleep and waking up use the sleeping-stay shape for the pose.
+	/// </summary>
+	protected override void SetSleepToCollider(){
+		PigCollider.SetLittlePigSleepStay(_direction, _collider.transform, _sleep_pose);
+	}
+	
 	private void SetFeedCollider(){
 		// NORMAL feeding needs only the piglet's own direction. Every other feed type also passes
 		// the parent's direction and the feed type.
@@ -157,7 +633,7 @@ public partial class LittlePig : Pig {
 		// Only piglets with no below 5 oink, and none oink during an opening event or while
 		// asleep.
 		if(no >= 5)return;
-		if(d.opening != EventData.eOPENING.NONE)return;
+		if(d.opening != Data.eOPENING.OFF)return;
 		if(_state == ExObject.eSTATE.SLEEP)return;
 		// On every 50th counted call there is a 1-in-10 roll: the integer Range(0, 10) gives 0 to
 		// 9, and only 1 plays. The counter resets whether or not the sound played.
@@ -179,7 +655,7 @@ public partial class LittlePig : Pig {
 		if(_climb)return;
 		if(_stay_state == ExObject.eSTAY.PLAYFUL_TURN)return;//ターンして避ける
 		if(_state == ExObject.eSTATE.TURN)return;
-		if(_stay_state != ExObject.eSTAY.NONE)return;//じゃれてるだけ
+		if(_stay_state != ExObject.eSTAY.NORMAL)return;//じゃれてるだけ
 		if(_adjust_turn_migration.dir != ExObject.eDIR.IGNORE)return;//パパが重なっている時にターンしない
 		// STRUGGLE is set before the random choice, so it stays set even when no branch below
 		// fires. The guard on _stay_state then blocks repeat calls.
@@ -235,7 +711,7 @@ public partial class LittlePig : Pig {
 		if(_climb)return;
 		if(_stay_state == ExObject.eSTAY.PLAYFUL_TURN)return;//ターンして避ける
 		if(_state == ExObject.eSTATE.TURN)return;
-		if(_stay_state != ExObject.eSTAY.NONE)return;//じゃれてるだけ
+		if(_stay_state != ExObject.eSTAY.NORMAL)return;//じゃれてるだけ
 		if(_adjust_turn_migration.dir != ExObject.eDIR.IGNORE)return;//パパが重なっている時にターンしない
 		InitGetonObj();
 		InitPlayfulObj();
@@ -253,9 +729,9 @@ public partial class LittlePig : Pig {
 		if(_parent_pig._little_pig.Count <= 0)return;
 		for(int i = 0; i < 10; i++){
 			if(_collider_count <= 0)continue;
-			EventLittlePig individual = null;
+			LittlePig individual = null;
 			if(_collider_list[i]){
-				individual = (EventLittlePig)_parent_pig._little_pig[i];
+				individual = (LittlePig)_parent_pig._little_pig[i];
 				if(individual.running){
 					if(!AvoidIndividual(individual, i)){
 						return;
@@ -266,7 +742,7 @@ public partial class LittlePig : Pig {
 	}
 
 	//子供同士の衝突発生時の対応
-	protected virtual bool AvoidIndividual(EventLittlePig other, int index){
+	protected virtual bool AvoidIndividual(LittlePig other, int index){
 		// _chase_pig is set to 11 on every call, before any branch is chosen.
 		_chase_pig = 11;
 		if(_state == ExObject.eSTATE.FEED){
@@ -379,11 +855,11 @@ public partial class LittlePig : Pig {
 				if(IsMove() || _state == ExObject.eSTATE.STAY){
 					if(_feed_go_boobs_state == eFEED_GO_BOOBS_STATE.NONE){
 						if(other._geton_obj == null && _geton_obj == null){
-							// Below EXCEPT_GRAB_INTENSITY, the piglet climbs onto the feeder when
+							// Below BTM_LL (a top-row teat), the piglet climbs onto the feeder when
 							// its own position is inside the feeder's collider, or when it is
 							// within 8 units of the feeder's body with its body, nose or face.
 							// Returning false stops the sibling scan.
-							if(_force_target.boobs < Boobs.ePOS.EXCEPT_GRAB_INTENSITY){
+							if(_force_target.boobs < Boobs.ePOS.BTM_LL){
 								if(other._collider.GetComponent<Collider2D>().OverlapPoint(transform.position)){
 									StartGetOnOtherFeed(other);
 									return false;
@@ -449,7 +925,7 @@ public partial class LittlePig : Pig {
 				// A sleeping climber gets a full avoid step rather than the 30% step.
 				Vector2 avoid_vector = Utils.GetAvoidPosFromTarget(other.transform.localPosition, transform.localPosition);
 				transform.localPosition = new Vector2(transform.localPosition.x + avoid_vector.x, transform.localPosition.y + avoid_vector.y);
-			}else if(other._state == ExObject.eSTATE.SLEEP || other._state == ExObject.eSTATE.WALK || other._state == ExObject.eSTATE.TURN || other._state == ExObject.eSTATE.RUN || other._state == ExObject.eSTATE.ROLLING || (other._state == ExObject.eSTATE.STAY && other._adjust_turn_migration.dir == ExObject.eDIR.IGNORE && (other._stay_state == ExObject.eSTAY.NONE || other._stay_state == ExObject.eSTAY.STRUGGLE))){
+			}else if(other._state == ExObject.eSTATE.SLEEP || other._state == ExObject.eSTATE.WALK || other._state == ExObject.eSTATE.TURN || other._state == ExObject.eSTATE.RUN || other._state == ExObject.eSTATE.ROLLING || (other._state == ExObject.eSTATE.STAY && other._adjust_turn_migration.dir == ExObject.eDIR.IGNORE && (other._stay_state == ExObject.eSTAY.NORMAL || other._stay_state == ExObject.eSTAY.STRUGGLE))){
 				// With _sleep_countdown at 0, a sleeping sibling can make this piglet sleep. A
 				// climber falls asleep only while over the parent's flat collider; any other
 				// piglet has a 1-in-10 chance.
@@ -480,7 +956,7 @@ public partial class LittlePig : Pig {
 						|| Utils.ColliderContains(other._collider.GetComponent<Collider2D>() , PartsWorldPos(Pig.ePARTS.SHOULDER))
 						|| Utils.ColliderContains(other._collider.GetComponent<Collider2D>() , PartsWorldPos(Pig.ePARTS.BODY))
 						){
-							if(_stay_state == ExObject.eSTAY.NONE || _stay_state == ExObject.eSTAY.STRUGGLE){
+							if(_stay_state == ExObject.eSTAY.NORMAL || _stay_state == ExObject.eSTAY.STRUGGLE){
 								is_grab = true;
 								// Getting on needs the nose within 10 units of the sibling's body,
 								// or within 6 units of its hip or shoulder. The comparison is

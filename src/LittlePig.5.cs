@@ -271,7 +271,7 @@ public partial class LittlePig : Pig
 		if (b._table_state == Table.eTABLE_STATE.CONVEX)
 		{
 			Vector2 button_pos = Utils.InverseToLocalPosition(b.transform.position);
-			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.NONE || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
+			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.DIAGONAL_UPWARD || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
 			{
 				_log_b(b, "" + (button_pos.x - transform.localPosition.x));
 				int offset = 10;
@@ -289,7 +289,7 @@ public partial class LittlePig : Pig
 				if (10f > Mathf.Abs(button_pos.y - transform.localPosition.y))
 				{
 					SettingButton setting_button = null;
-					if (_side == ExObject.eSIDE.NONE)
+					if (_side == ExObject.eSIDE.LEFT)
 					{
 						setting_button = _setting.GetNextToButton(b, ExObject.eSIDE.RIGHT);
 						_log_b(b, "[R] " + setting_button + " " + (setting_button != null ? setting_button._table_state.ToString() : "null"));
@@ -312,7 +312,7 @@ public partial class LittlePig : Pig
 		if (b._table_state == Table.eTABLE_STATE.CONVEX)
 		{
 			Vector2 button_pos = Utils.InverseToLocalPosition(b.transform.position);
-			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.NONE || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
+			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.DIAGONAL_UPWARD || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
 			{
 				_log_b(b, "" + (button_pos.x - transform.localPosition.x));
 				if (10f > Mathf.Abs(button_pos.x - transform.localPosition.x))
@@ -349,7 +349,7 @@ public partial class LittlePig : Pig
 				if (10f > Mathf.Abs(button_pos.y - transform.localPosition.y))
 				{
 					StatusButton status_button = null;
-					if (_side == ExObject.eSIDE.NONE)
+					if (_side == ExObject.eSIDE.LEFT)
 					{
 						status_button = _sm.GetNextToButton(b, ExObject.eSIDE.RIGHT);
 						_log_b(b, "[R] " + status_button + " " + (status_button != null ? status_button._table_state.ToString() : "null"));
@@ -383,7 +383,7 @@ public partial class LittlePig : Pig
         if (b._table_state == Table.eTABLE_STATE.CONVEX)
 		{
 			Vector2 button_pos = Utils.InverseToLocalPosition(b.transform.position);
-			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.NONE || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
+			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.DIAGONAL_UPWARD || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
 			{
                 _log_4(b.gameObject.name + " : " + (button_pos.x - transform.localPosition.x));
                 if (b._type == Table.eBUTTON.COLLECTION || 10f > Mathf.Abs(button_pos.x - transform.localPosition.x))
@@ -408,7 +408,7 @@ public partial class LittlePig : Pig
 		if (b._table_state == Table.eTABLE_STATE.CONVEX)
 		{
 			Vector2 button_pos = Utils.InverseToLocalPosition(b.transform.position);
-			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.NONE || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
+			if (_direction == ExObject.eDIR.UPWARD || _direction == ExObject.eDIR.DIAGONAL_UPWARD || _direction == ExObject.eDIR.DOWNWARD || _direction == ExObject.eDIR.DOWNWARD_SIDE)
 			{
                 _log_4(b.gameObject.name + " : " + (button_pos.x - transform.localPosition.x));
                 if (100f > Mathf.Abs(button_pos.x - transform.localPosition.x))
@@ -426,6 +426,21 @@ public partial class LittlePig : Pig
 			}
 		}
 		return false;
+	}
+
+	private bool CanKeepGetOnButton(Table t)
+	{
+		// A button that rises (PRE_CONVEX) under a piglet standing on it carries the piglet up,
+		// provided the piglet knows how to get on and is standing still on top of it.
+		if (!IsMasterGeton())
+			return false;
+		if (_state == eSTATE.TURN || _state == eSTATE.ROLLING || _state == eSTATE.SLEEP)
+			return false;
+		if (_state == eSTATE.STAY && _stay_state != eSTAY.NORMAL && _stay_state != eSTAY.STRUGGLE)
+			return false;
+		if (t._box_collider == null)
+			return false;
+		return t._box_collider.OverlapPoint(transform.position);
 	}
 
 	private Table GetNextToButton(Table b, ExObject.eSIDE side)
@@ -721,5 +736,240 @@ public partial class LittlePig : Pig
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// The trigger messages of the piglet's collider (relayed by PigCollider) keep the contact
+	/// state that the Avoid methods read each frame: the sow's colliders, the siblings in
+	/// _collider_list, and the lists of targets, friends, buttons, boxes, holes and the food.
+	/// Stay re-asserts the contacts, so contacts that began while the piglet was not running count
+	/// as well.
+	/// </summary>
+	public override void OnPigTriggerEnter2D(Collider2D other)
+	{
+		AddCollision(other);
+	}
+
+	public override void OnPigTriggerStay2D(Collider2D other)
+	{
+		if (running)
+			AddCollision(other);
+	}
+
+	public override void OnPigTriggerExit2D(Collider2D other)
+	{
+		RemoveCollision(other);
+	}
+
+	private void AddCollision(Collider2D other)
+	{
+		int layer = other.gameObject.layer;
+		if (_parent_pig != null && IsParentCollider(other))
+		{
+			if (other.gameObject == _parent_pig._collider)
+				_parent_collision = true;
+			else if (other == _parent_pig._core_collider)
+				_core_collision = true;
+			else if (other == _parent_pig._flat_collider)
+				_flat_collision = true;
+			else if (other.gameObject == _parent_pig._L_collider)
+			{
+				_from_front = true;
+				_parent_pig.AddColliderList(ExObject.eSIDE.LEFT, this);
+			}
+			else if (other.gameObject == _parent_pig._R_collider)
+			{
+				_from_back = true;
+				_parent_pig.AddColliderList(ExObject.eSIDE.RIGHT, this);
+			}
+			else if (other.gameObject.name.StartsWith("obstacle"))
+				_collider_obstacle = other;
+			return;
+		}
+		if (layer == LayerMask.NameToLayer("FOOD"))
+		{
+			Food food = other.gameObject.GetComponent<Food>();
+			if (food != null)
+				_collision_food = food;
+			return;
+		}
+		if (layer == LayerMask.NameToLayer("TARGET"))
+		{
+			GenericTarget gt = other.gameObject.GetComponent<GenericTarget>();
+			if (gt != null && !_collision_gt_list.Contains(gt))
+				_collision_gt_list.Add(gt);
+			_collision_gt_count = _collision_gt_list.Count;
+			return;
+		}
+		if (Chick.IsColliderChickOrDuck(other) || layer == LayerMask.NameToLayer("FRIEND"))
+		{
+			GenericTarget friend = other.transform.parent.gameObject.GetComponent<GenericTarget>();
+			if (friend == null)
+				return;
+			// Chicks and ducks can be played with when they call; the other friends are avoided.
+			ArrayList list = friend.IsChickOrDuck() ? _collision_gt_list : _collision_friends_list;
+			if (!list.Contains(friend))
+				list.Add(friend);
+			_collision_gt_count = _collision_gt_list.Count;
+			_collision_friend_count = _collision_friends_list.Count;
+			return;
+		}
+		if (layer == LayerMask.NameToLayer("ITEM"))
+		{
+			Hole hole = other.gameObject.GetComponent<Hole>();
+			if (hole != null)
+			{
+				if (!_collision_hole_list.Contains(hole))
+					_collision_hole_list.Add(hole);
+				return;
+			}
+			PresentBox box = other.gameObject.GetComponent<PresentBox>();
+			if (box != null)
+			{
+				if (!_collision_box_list.Contains(box))
+					_collision_box_list.Add(box);
+				return;
+			}
+			Table table = other.gameObject.GetComponent<Table>();
+			if (table != null)
+			{
+				ArrayList list = GetButtonCollisionList(table);
+				if (!list.Contains(table))
+					list.Add(table);
+			}
+			return;
+		}
+		LittlePig pig = other.transform.parent != null ? other.transform.parent.gameObject.GetComponent<LittlePig>() : null;
+		if (pig != null && pig != this && other.gameObject == pig._collider && pig.no >= 0 && pig.no < _collider_list.Length)
+		{
+			if (!_collider_list[pig.no])
+			{
+				_collider_list[pig.no] = true;
+				_collider_count++;
+			}
+		}
+	}
+
+	private void RemoveCollision(Collider2D other)
+	{
+		int layer = other.gameObject.layer;
+		if (_parent_pig != null && IsParentCollider(other))
+		{
+			if (other.gameObject == _parent_pig._collider)
+				_parent_collision = false;
+			else if (other == _parent_pig._core_collider)
+				_core_collision = false;
+			else if (other == _parent_pig._flat_collider)
+				_flat_collision = false;
+			else if (other.gameObject == _parent_pig._L_collider)
+			{
+				_from_front = false;
+				_parent_pig.RemoveColliderList(ExObject.eSIDE.LEFT, this);
+			}
+			else if (other.gameObject == _parent_pig._R_collider)
+			{
+				_from_back = false;
+				_parent_pig.RemoveColliderList(ExObject.eSIDE.RIGHT, this);
+			}
+			else if (_collider_obstacle == other)
+				_collider_obstacle = null;
+			return;
+		}
+		if (layer == LayerMask.NameToLayer("FOOD"))
+		{
+			if (_collision_food != null && _collision_food.gameObject == other.gameObject)
+				_collision_food = null;
+			return;
+		}
+		if (layer == LayerMask.NameToLayer("TARGET"))
+		{
+			_collision_gt_list.Remove(other.gameObject.GetComponent<GenericTarget>());
+			_collision_gt_count = _collision_gt_list.Count;
+			return;
+		}
+		if (Chick.IsColliderChickOrDuck(other) || layer == LayerMask.NameToLayer("FRIEND"))
+		{
+			GenericTarget friend = other.transform.parent.gameObject.GetComponent<GenericTarget>();
+			_collision_gt_list.Remove(friend);
+			_collision_friends_list.Remove(friend);
+			_collision_gt_count = _collision_gt_list.Count;
+			_collision_friend_count = _collision_friends_list.Count;
+			return;
+		}
+		if (layer == LayerMask.NameToLayer("ITEM"))
+		{
+			_collision_hole_list.Remove(other.gameObject.GetComponent<Hole>());
+			_collision_box_list.Remove(other.gameObject.GetComponent<PresentBox>());
+			Table table = other.gameObject.GetComponent<Table>();
+			if (table != null)
+				GetButtonCollisionList(table).Remove(table);
+			return;
+		}
+		LittlePig pig = other.transform.parent != null ? other.transform.parent.gameObject.GetComponent<LittlePig>() : null;
+		if (pig != null && pig != this && other.gameObject == pig._collider && pig.no >= 0 && pig.no < _collider_list.Length)
+		{
+			if (_collider_list[pig.no])
+			{
+				_collider_list[pig.no] = false;
+				_collider_count--;
+			}
+		}
+	}
+
+	private bool IsParentCollider(Collider2D other)
+	{
+		// The sow's body, core, flat and side colliders, and the obstacles under the core.
+		Transform t = other.transform;
+		while (t != null)
+		{
+			if (t == _parent_pig.transform)
+				return true;
+			t = t.parent;
+		}
+		return false;
+	}
+
+	private ArrayList GetButtonCollisionList(Table t)
+	{
+		// The same grouping as CanGetonButton: AvoidButton reads the list of the open tab.
+		if (t._type == Table.eBUTTON.SETTING)
+			return _collision_setting_list;
+		if (t._type == Table.eBUTTON.MEAL)
+			return _collision_meal_list;
+		if (t._type == Table.eBUTTON.COLLECTION || t._type == Table.eBUTTON.NONE)
+			return _collision_collection_list;
+		return _collision_status_list;
+	}
+
+	/// <summary>
+	/// Forgets every contact, for a piglet that leaves through a hole.
+	/// </summary>
+	private void ClearCollision()
+	{
+		if (_parent_pig != null)
+		{
+			_parent_pig.RemoveColliderList(ExObject.eSIDE.LEFT, this);
+			_parent_pig.RemoveColliderList(ExObject.eSIDE.RIGHT, this);
+		}
+		_parent_collision = false;
+		_core_collision = false;
+		_flat_collision = false;
+		_from_front = false;
+		_from_back = false;
+		_collider_obstacle = null;
+		_collision_food = null;
+		_collision_gt_list.Clear();
+		_collision_friends_list.Clear();
+		_collision_hole_list.Clear();
+		_collision_status_list.Clear();
+		_collision_setting_list.Clear();
+		_collision_box_list.Clear();
+		_collision_meal_list.Clear();
+		_collision_collection_list.Clear();
+		_collision_gt_count = 0;
+		_collision_friend_count = 0;
+		for (int i = 0; i < _collider_list.Length; i++)
+			_collider_list[i] = false;
+		_collider_count = 0;
 	}
 }

@@ -255,7 +255,7 @@ public partial class LittlePig : Pig
 	/// </summary>
 	protected virtual void DoAvoidParent()
 	{
-		if (_pm._event != PigManager.eEVENT.NORMAL) {
+		if (_pm._event != PigManager.eEVENT.NONE) {
 			return;
 		}
 		if (_geton_obj != null) {
@@ -489,7 +489,7 @@ public partial class LittlePig : Pig
 	/// already set. Otherwise the flag is set, the corrected feed position becomes the forced
 	/// target and the piglet turns, so the next call starts feeding whatever the facing.
 	/// </summary>
-	private void StartFeed()
+	protected override void StartFeed()
 	{
 		_on_walk_scratch = false;
 		// Ride and play links are cleared before feeding begins, so a feeding piglet holds

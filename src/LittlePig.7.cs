@@ -16,7 +16,7 @@ public partial class LittlePig : Pig
 		{
 			v = new UnityEngine.Vector2(this._parent_pig._flat_collider.transform.position.x, this._parent_pig._flat_collider.transform.position.y - 0.3f + 0.03f * (float)no);
 		}
-		else if (this._parent_pig._direction == ExObject.eDIR.DOWNWARD_SIDE || this._parent_pig._direction == ExObject.eDIR.NONE)
+		else if (this._parent_pig._direction == ExObject.eDIR.DOWNWARD_SIDE || this._parent_pig._direction == ExObject.eDIR.DIAGONAL_UPWARD)
 		{
 			v = new UnityEngine.Vector2(this._parent_pig._flat_collider.transform.position.x + UnityEngine.Random.Range(-0.01f, 0.01f), this._parent_pig._flat_collider.transform.position.y - 0.2f + 0.05f * (float)no);
 		}
@@ -58,12 +58,12 @@ public partial class LittlePig : Pig
 		this.SetGrabStartAnimation();
 		this.SetPartsHideForeBody();
 		Utils.TurnTo(this._side, base.transform);
-		this._pm._hm.TimesOccurHappy(global::d.character[this.DATA_ID].node[14].data[3].point, "Grab!\n");
+		this._pm._hm.TimesOccurHappy(d.character[this.DATA_ID].node[14].data[3].point, "Grab!\n");
 	}
 
 	private void StartPlayfulOtherPig(LittlePig other)
 	{
-		if (this._stay_state == ExObject.eSTAY.NONE && this._adjust_turn_migration.dir == ExObject.eDIR.IGNORE && this._state != ExObject.eSTATE.TURN && this._stay_state != ExObject.eSTAY.PLAYFUL_TURN)
+		if (this._stay_state == ExObject.eSTAY.NORMAL && this._adjust_turn_migration.dir == ExObject.eDIR.IGNORE && this._state != ExObject.eSTATE.TURN && this._stay_state != ExObject.eSTAY.PLAYFUL_TURN)
 		{
 			this._on_walk_scratch = false;
 			float angle = Utils.GetAngle(base.transform.localPosition, other.transform.localPosition);
@@ -108,7 +108,7 @@ public partial class LittlePig : Pig
 
 	private void StartPlayfulEachOther(LittlePig other)
 	{
-		if (this._stay_state == ExObject.eSTAY.NONE && this._adjust_turn_migration.dir == ExObject.eDIR.IGNORE)
+		if (this._stay_state == ExObject.eSTAY.NORMAL && this._adjust_turn_migration.dir == ExObject.eDIR.IGNORE)
 		{
 			this.StartPlayfulOtherPig(other);
 			if (other._state == ExObject.eSTATE.STAY || other.IsMove())
@@ -123,9 +123,9 @@ public partial class LittlePig : Pig
 
 	private bool StartGrabItem(StateObject obj)
 	{
-		if (this._state != ExObject.eSTATE.TURN && this._generic_target == null && (this._stay_state == ExObject.eSTAY.NONE || this._stay_state == ExObject.eSTAY.STRUGGLE))
+		if (this._state != ExObject.eSTATE.TURN && this._generic_target == null && (this._stay_state == ExObject.eSTAY.NORMAL || this._stay_state == ExObject.eSTAY.STRUGGLE))
 		{
-			if (this._direction == ExObject.eDIR.NONE || this._direction == ExObject.eDIR.UPWARD)
+			if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD || this._direction == ExObject.eDIR.UPWARD)
 			{
 				this._face_dir = PigAnimation.eFACE_DIR.UP;
 			}
@@ -154,9 +154,9 @@ public partial class LittlePig : Pig
 
 	private bool StartPlayfulGrab(StateObject other)
 	{
-		if (this.IsMasterGrab() && this._state != ExObject.eSTATE.TURN && this._generic_target == null && (this._stay_state == ExObject.eSTAY.NONE || this._stay_state == ExObject.eSTAY.STRUGGLE) && (this._face_dir == PigAnimation.eFACE_DIR.FRONT || this._face_dir == PigAnimation.eFACE_DIR.UP))
+		if (this.IsMasterGrab() && this._state != ExObject.eSTATE.TURN && this._generic_target == null && (this._stay_state == ExObject.eSTAY.NORMAL || this._stay_state == ExObject.eSTAY.STRUGGLE) && (this._face_dir == PigAnimation.eFACE_DIR.FRONT || this._face_dir == PigAnimation.eFACE_DIR.UP))
 		{
-			if (this._direction == ExObject.eDIR.NONE || this._direction == ExObject.eDIR.UPWARD)
+			if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD || this._direction == ExObject.eDIR.UPWARD)
 			{
 				this._face_dir = PigAnimation.eFACE_DIR.UP;
 			}
@@ -166,7 +166,7 @@ public partial class LittlePig : Pig
 			this.StartGrab(other, this._face_dir, UnityEngine.Random.Range(5, 20));
 			if (other._state == ExObject.eSTATE.STAY || other._state == ExObject.eSTATE.WALK || other._state == ExObject.eSTATE.RUN)
 			{
-				if (other._stay_state == ExObject.eSTAY.NONE || other._stay_state == ExObject.eSTAY.STRUGGLE)
+				if (other._stay_state == ExObject.eSTAY.NORMAL || other._stay_state == ExObject.eSTAY.STRUGGLE)
 				{
 					if (other.IsLittlePig())
 					{
@@ -183,7 +183,7 @@ public partial class LittlePig : Pig
 	private bool StartPlayfulOther(UnityEngine.GameObject other)
 	{
 		bool result = false;
-		if (this._stay_state == ExObject.eSTAY.NONE && this._adjust_turn_migration.dir == ExObject.eDIR.IGNORE && this.ChkTargetDeltaAngle(other.transform.localPosition, 35f, -35f))
+		if (this._stay_state == ExObject.eSTAY.NORMAL && this._adjust_turn_migration.dir == ExObject.eDIR.IGNORE && this.ChkTargetDeltaAngle(other.transform.localPosition, 35f, -35f))
 		{
 			this._on_walk_scratch = false;
 			this.SetPrevState();
@@ -240,7 +240,7 @@ public partial class LittlePig : Pig
 				this._face_dir = PigAnimation.eFACE_DIR.UP_L;
 			}
 		}
-		else if (this._direction == ExObject.eDIR.NONE)
+		else if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD)
 		{
 			this._prev_direction = this._direction;
 			if (UnityEngine.Random.Range(0, 2) == 0)
@@ -373,11 +373,101 @@ public partial class LittlePig : Pig
 
 	public void StartGetOff()
 	{
+		// The sow calls this on a piglet asleep on her back: it wakes and climbs down.
+		if (this._state != ExObject.eSTATE.STAY)
+		{
+			this.SetPrevState();
+			this._state = ExObject.eSTATE.STAY;
+			this._sleep_state = Pig.eSLEEP.NONE;
+			this.SetUpperShadowDefault();
+		}
 		this._stay_state = ExObject.eSTAY.GET_OFF;
 		this._face_dir = PigAnimation.eFACE_DIR.FRONT;
 		Utils.TurnTo(this._side, base.transform);
 		this.SetGetOffAnimation();
 		this.SetPartsHideDefault();
+	}
+
+	/// <summary>
+	/// Tells a piglet standing on a button that the button sinks or leaves: it drops the button and
+	/// steps off, or just stops where it is when it is not on top of it.
+	/// </summary>
+	public void GetOffButton(Table t)
+	{
+		if (this._climb_button != t && this._geton_obj != t)
+		{
+			return;
+		}
+		this._climb_button = null;
+		this.InitGetonObj();
+		if (this._state == ExObject.eSTATE.STAY && (Pig.Tag(ExObject.eSTAY.TAG_GETON, this._stay_state) || this._stay_state == ExObject.eSTAY.NORMAL))
+		{
+			this.StartGetOff();
+		}
+		else if (Pig.Tag(ExObject.eSTAY.TAG_GRAB, this._stay_state) || Pig.Tag(ExObject.eSTAY.TAG_LOOKIN, this._stay_state))
+		{
+			this.InitPlayfulObj();
+			this.StartStay(this._face_dir);
+		}
+	}
+
+	/// <summary>
+	/// Called by the box when it pauses or leaves, and by the piglet itself when it has looked out
+	/// long enough: the piglet climbs out over the front edge and gets off (GetFixZPosition draws
+	/// it in front of the box meanwhile).
+	/// </summary>
+	public void ExitBox(PresentBox box)
+	{
+		if (this._enter_box != box)
+		{
+			return;
+		}
+		this.InitPlayfulObj();
+		this.InitGetonObj();
+		this._enter_state = LittlePig.eENTER_STATE.EXIT;
+		if (this._state != ExObject.eSTATE.STAY)
+		{
+			this.SetPrevState();
+		}
+		this._state = ExObject.eSTATE.STAY;
+		this._stay_state = ExObject.eSTAY.GET_ON;
+		this._face_dir = PigAnimation.eFACE_DIR.FRONT;
+		this._walk_speed = 10f;
+		this._target = Utils.GetPosFromDistanceAndAngle(base.transform.localPosition, 20f, Utils.GetStandardAngle(this._direction, this._side));
+		this.SetGetOnAnimation();
+		this.SetPartsVisibleAll();
+		Utils.TurnTo(this._side, base.transform);
+	}
+
+	/// <summary>
+	/// Follows PigManager's tab change, like the sow: the shadow takes the tab's colour and the
+	/// piglet drops its walking target so that it re-plans in the new layout.
+	/// </summary>
+	public void ChangeTab(PigManager.eTAB tab)
+	{
+		if (this._state != ExObject.eSTATE.SLEEP && this._state != ExObject.eSTATE.FEED)
+		{
+			this._play_count = 1;
+			if (this._feed_state != LittlePig.eFEED_STATE.GOTO_BOOBS)
+			{
+				this._target = base.transform.localPosition;
+				this._force_target.Ignore();
+				this._chk_collision_side = ExObject.eSIDE.IGNORE;
+				if (LittlePig.Tag(Pig.eSUB_STATE.TAG_TRAKING, this._sub_state))
+				{
+					this._sub_state = Pig.eSUB_STATE.NORMAL;
+				}
+			}
+		}
+		this.SetShadowColor(tab);
+	}
+
+	/// <summary>
+	/// The opening title letter this piglet carried has finished showing: the piglet fades out.
+	/// </summary>
+	public void EndTitle()
+	{
+		this.Disappear();
 	}
 
 	private void StartGetOnOtherFeed(LittlePig other)
@@ -540,6 +630,34 @@ public partial class LittlePig : Pig
 		return migration.dir == this._direction && migration.side == this._side;
 	}
 
+	// 転がりの向きのパターン（方向ごとの回数）
+	private static int[] _rolling_pattern = new int[7];
+
+	/// <summary>
+	/// Rolling turn sequences per current direction and pattern, stored as eDIR + 1 so that 0 means
+	/// IGNORE (roll straight, no turn). Each entry is {clip direction, turn from, turn to}: a pair of
+	/// neighbouring directions that has a rolling turn clip (see PigAnimation.SetRollingTurn). From
+	/// the second direction of the pair the clip plays backward.
+	/// </summary>
+	private static readonly int[,,] _gROLLING_DIR_R = new int[,,] {
+		{ {1, 1, 3}, {0, 0, 0}, {1, 1, 5}, {0, 0, 0} },		// DIAGONAL_UPWARD
+		{ {2, 2, 3}, {0, 0, 0}, {2, 2, 6}, {0, 0, 0} },		// UPWARD
+		{ {4, 4, 3}, {3, 3, 7}, {0, 0, 0}, {1, 1, 3} },		// HORIZONTAL
+		{ {4, 4, 3}, {0, 0, 0}, {4, 4, 5}, {0, 0, 0} },		// DOWNWARD
+		{ {4, 4, 5}, {0, 0, 0}, {1, 1, 5}, {0, 0, 0} },		// DIAGONAL_DOWNWARD
+		{ {3, 3, 6}, {0, 0, 0}, {2, 2, 6}, {0, 0, 0} },		// HORIZONTAL_UPWARD
+		{ {3, 3, 7}, {0, 0, 0}, {0, 0, 0}, {3, 3, 7} },		// DOWNWARD_SIDE
+	};
+	private static readonly int[,,] _gROLLING_DIR_L = new int[,,] {
+		{ {1, 1, 5}, {0, 0, 0}, {1, 1, 3}, {0, 0, 0} },		// DIAGONAL_UPWARD
+		{ {2, 2, 6}, {0, 0, 0}, {2, 2, 3}, {0, 0, 0} },		// UPWARD
+		{ {3, 3, 6}, {2, 2, 3}, {0, 0, 0}, {4, 4, 3} },		// HORIZONTAL
+		{ {4, 4, 5}, {0, 0, 0}, {4, 4, 3}, {0, 0, 0} },		// DOWNWARD
+		{ {1, 1, 5}, {0, 0, 0}, {4, 4, 5}, {0, 0, 0} },		// DIAGONAL_DOWNWARD
+		{ {2, 2, 6}, {0, 0, 0}, {3, 3, 6}, {0, 0, 0} },		// HORIZONTAL_UPWARD
+		{ {0, 0, 0}, {3, 3, 7}, {0, 0, 0}, {0, 0, 0} },		// DOWNWARD_SIDE
+	};
+
 	private bool IsPossibleToRolling(ExObject.eSIDE rolling_to, out ExObject.eDIR[] rolling_dir, out bool turn_side)
 	{
 		bool result = true;
@@ -599,7 +717,7 @@ public partial class LittlePig : Pig
 		}
 		else if (this._parent_pig._direction == ExObject.eDIR.HORIZONTAL)
 		{
-			if (this._direction == ExObject.eDIR.NONE || this._direction == ExObject.eDIR.UPWARD)
+			if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD || this._direction == ExObject.eDIR.UPWARD)
 			{
 				if ((angle >= 0f && angle < 60f) || (angle > 300f && angle <= 360f))
 				{
@@ -620,9 +738,9 @@ public partial class LittlePig : Pig
 				}
 			}
 		}
-		else if (this._parent_pig._direction == ExObject.eDIR.NONE)
+		else if (this._parent_pig._direction == ExObject.eDIR.DIAGONAL_UPWARD)
 		{
-			if (this._direction == ExObject.eDIR.NONE || this._direction == ExObject.eDIR.HORIZONTAL || this._direction == ExObject.eDIR.HORIZONTAL_UPWARD)
+			if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD || this._direction == ExObject.eDIR.HORIZONTAL || this._direction == ExObject.eDIR.HORIZONTAL_UPWARD)
 			{
 				if (this._parent_pig._side == ExObject.eSIDE.LEFT)
 				{
@@ -650,7 +768,7 @@ public partial class LittlePig : Pig
 		}
 		else if (this._parent_pig._direction == ExObject.eDIR.HORIZONTAL_UPWARD)
 		{
-			if (this._direction == ExObject.eDIR.NONE || this._direction == ExObject.eDIR.HORIZONTAL)
+			if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD || this._direction == ExObject.eDIR.HORIZONTAL)
 			{
 				if (angle > 120f && angle < 240f)
 				{
@@ -764,7 +882,7 @@ public partial class LittlePig : Pig
 				result = ExObject.eSIDE.RIGHT;
 			}
 		}
-		else if (this._direction == ExObject.eDIR.NONE)
+		else if (this._direction == ExObject.eDIR.DIAGONAL_UPWARD)
 		{
 			result = ExObject.eSIDE.LEFT;
 			if (this._side == ExObject.eSIDE.LEFT)
@@ -860,12 +978,12 @@ public partial class LittlePig : Pig
 								this._chase_pig = 11;
 								if (this._state == ExObject.eSTATE.STAY || this._state == ExObject.eSTATE.RUN || this._state == ExObject.eSTATE.WALK)
 								{
-									if (this._stay_state == ExObject.eSTAY.NONE || this._stay_state == ExObject.eSTAY.SITTING)
+									if (this._stay_state == ExObject.eSTAY.NORMAL || this._stay_state == ExObject.eSTAY.SITTING)
 									{
 										if (UnityEngine.Random.Range(0, 3) == 0)
 										{
 											this.SetPrevState();
-											if (global::d.IsMaster(this.DATA_ID, RUN_FR, 0))
+											if (d.IsMaster(this.DATA_ID, RUN_FR, 0))
 											{
 												this.StartDash();
 												this._walk_speed = 25f;
@@ -901,6 +1019,39 @@ public partial class LittlePig : Pig
 			if (UnityEngine.Random.Range(0, probability) == probability / 2)
 			{
 				this._feelings.FeelingsMilk(time, 0.8f);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A hungry piglet (the little pig's milk level mastered, the stomach below 10 and the sow not
+	/// already nursing) wants milk: now and then it shows the milk bubble, and it returns true so
+	/// that callers show no heart. Otherwise it returns false.
+	/// </summary>
+	private bool SetFeelingMilk()
+	{
+		if (this._state == ExObject.eSTATE.FEED || this._state == ExObject.eSTATE.SLEEP || this._feed_state != LittlePig.eFEED_STATE.NONE)
+		{
+			return false;
+		}
+		if (!this.d.IsMaster(this.DATA_ID, 16, 0) || this.d.stomach[0] >= 10 || this._parent_pig._state == ExObject.eSTATE.FEED)
+		{
+			return false;
+		}
+		if (!this._feelings._visible && UnityEngine.Random.Range(0, 300) == 150)
+		{
+			this._feelings.FeelingsMilk(2, 0.8f);
+		}
+		return true;
+	}
+
+	private void SetFeelingHeart(int time, int probability)
+	{
+		if (!this._feelings._visible)
+		{
+			if (UnityEngine.Random.Range(0, probability) == probability / 2)
+			{
+				this._feelings.FeelingsHeart(this._direction, time, 0.8f);
 			}
 		}
 	}

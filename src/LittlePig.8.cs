@@ -12,6 +12,13 @@ public partial class LittlePig : Pig
         MAX
     }
 
+    public enum eENTER_STATE
+    {
+        NONE,       //箱に入っていない
+        ENTER,      //箱に入る
+        EXIT,       //箱から出る
+    }
+
     public enum eROLLING_STATE
     {
         NONE = 0,

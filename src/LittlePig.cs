@@ -105,6 +105,7 @@ public partial class LittlePig : Pig
         else no = int.Parse(gameObject.name[10].ToString()) - 1;
         SetDataID(1, 2, 7, 1, 5, 8, 3, 6, -1, 9, 10, 11, 12, -1);
         _default_scale = transform.localScale;
+        HOLE_SIZE = 0.4f;
         _avoid_parent = false;
         _collider.gameObject.layer = LayerMask.NameToLayer("LITTLE_PIG_" + (no + 1));
         _layerMask = 0;
@@ -230,6 +231,104 @@ public partial class LittlePig : Pig
     {
         gameObject.SetActive(true);
         running = true;
+    }
+    // 穴から出てくる
+    public override void Admission(Hole hole, bool quickly)
+    {
+        gameObject.SetActive(true);
+        _hole = hole;
+        if (_sprite != null)
+        {
+            InitState(true, false);
+        }
+        ClearCollision();
+        running = false;
+
+        // ステータス画面では遊びエリアの自分の位置に出てくる
+        Vector3 pos = _play_area.GetPlayPos(no, true);
+        _hole._force_visible = (_pm._tab == PigManager.eTAB.MODE_2);
+        if (_sprite != null)
+        {
+            if (d.IsMaster(DATA_ID, STUP_FR, 0))
+            {
+                SetStayAnimation(_direction, _face_dir);
+            }
+            else
+            {
+                SetHibernationAnimation();
+            }
+            Utils.TurnTo(_side, transform);
+        }
+
+        if (quickly)
+        {
+            transform.localPosition = new Vector3(pos.x, pos.y, transform.localPosition.z);
+            FixAdmission();
+        }
+        else
+        {
+            transform.localPosition = new Vector3(pos.x, pos.y, 3000f);
+            hole.Admission(this);
+        }
+    }
+    // 入り終わった
+    public override void FixAdmission()
+    {
+        _init = true;
+        running = true;
+        SetShadowColor(_pm._tab);
+        SetPartsHideDefault();
+        if (_hiber_to_stand)
+        {
+            // 出てくる間に起き上がりが始まっていた
+            _state = ExObject.eSTATE.HIBER;
+        }
+        else if (d.IsMaster(DATA_ID, STUP_FR, 0))
+        {
+            _state = ExObject.eSTATE.STAY;
+            StartStay(_face_dir);
+        }
+        else
+        {
+            // 冬眠中（まだ立てない）
+            _state = ExObject.eSTATE.HIBER;
+            SetUpperShadowDefault();
+            SetHibernationAnimation();
+            SetStayCollider();
+        }
+        Utils.TurnTo(_side, transform);
+
+        _zoder.SortList();
+        _zoder.DecideZOrder();
+        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, _zoder._z_pos[no]);
+    }
+    // 穴に入る
+    public override void Exit(Hole hole)
+    {
+        _hole = hole;
+        running = false;
+        InitGetonObj();
+        InitPlayfulObj();
+        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, 4000f);
+        transform.localScale = new Vector3(_default_scale.x * Mathf.Sign(transform.localScale.x), _default_scale.y, _default_scale.z);
+        Utils.TurnTo(_side, transform);
+        hole.Exit(this);
+    }
+    // 入り終わった
+    public override void FixExit()
+    {
+        ClearCollision();
+        if (_feed_pos != Boobs.ePOS.IGNORE)
+        {
+            _parent_pig._boobs.ReleaseBoobs(_feed_pos);
+            _feed_pos = Boobs.ePOS.IGNORE;
+        }
+        _force_target.Ignore();
+        _state = ExObject.eSTATE.NONE;
+        _hiber_to_stand = false;
+        Utils.TurnTo(_side, transform);
+        _hole = null;
+        gameObject.SetActive(false);
     }
     void FixedUpdate()
     {

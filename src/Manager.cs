@@ -9,7 +9,7 @@ public class Manager : Module
     private FoodManager                 _food;
     private SettingManager              _setting;
     private CollectionManager           _collection;
-    private EventParentPig              _parent_pig;
+    private ParentPig              _parent_pig;
 
     private int                         _layerMask;
     private float                       _tap_time;
@@ -49,7 +49,7 @@ public class Manager : Module
         }
 
         GameObject obj= GameObject.Find("Character/Camera/View/ParentPig");
-        _parent_pig = obj.GetComponent<EventParentPig>();
+        _parent_pig = obj.GetComponent<ParentPig>();
 
         _touch = GameObject.Find("Character/Camera/View/touch").GetComponent<Script_SpriteStudio_Root>();
     }
@@ -193,7 +193,7 @@ public class Manager : Module
                     GameObject obj = Utils.GetObject(pos, 1 << LayerMask.NameToLayer("PARENT"));
                     if (obj != null)
                     {
-                        if (d.opening == Data.eOPENING.NONE || d.opening == Data.eOPENING.HAPPY_POINT || d.opening == Data.eOPENING.AFTER_HAPPY)
+                        if (d.opening == Data.eOPENING.OFF || d.opening == Data.eOPENING.HAPPY_POINT || d.opening == Data.eOPENING.AFTER_HAPPY)
                         {
                             EffectTouch effect = Instantiate(_effect_prefab);
                             effect.transform.position = pos;
@@ -204,7 +204,7 @@ public class Manager : Module
                             {
                                 d.AddHappyPoint(1);
 
-                                if (d.opening == Data.eOPENING.NONE || d.opening == Data.eOPENING.AFTER_HAPPY)
+                                if (d.opening == Data.eOPENING.OFF || d.opening == Data.eOPENING.AFTER_HAPPY)
                                 {
                                     _pm._hm.TouchOccurHappy(1);
                                 }

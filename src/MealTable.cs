@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Library_SpriteStudio;
 using Library_SpriteStudio.Utility;
 using Library_SpriteStudio.Control;
 

@@ -103,7 +103,7 @@ public class NodeButton : StatusButton {
 		base.OnConvex();
 		_ex_chg_count = ChangeColor(_ex_chg_count);
 
-		if ( ( d.character[ _id ].node[ _lv ].data[ _node ].state != DataStatus.eSTATE.LOCK ) && ( ! _pm._super_lock ) ) {
+		if ( ( d.character[ _id ].node[ _lv ].data[ _node ].state != DataStatus.eSTATE.DISABLED ) && ( ! _pm._super_lock ) ) {
 			if ( _happy_not_enough ) {
 				if ( d.happy_point >= d.character[ _id ].node[ _lv ].data[ _node ].need_point ) {
 					Log("Activataion [START]");
@@ -340,7 +340,7 @@ public class NodeButton : StatusButton {
 		int n = Utils.AnimationNo( _ex_sprite[1], "run" );
 
 		Table.SetTextAnimation(_ex_sprite[0], d.character[_id].node[_lv].data[_node].text, d.lang);
-		if ( d.character[_id].node[_lv].data[_node].state == DataStatus.eSTATE.LOCK ) {
+		if ( d.character[_id].node[_lv].data[_node].state == DataStatus.eSTATE.DISABLED ) {
 			Convex(first_color, Table.COLOR_DISABLE, Table.COLOR_DISABLE_SIDE, Table.COLOR_STATUS_SHADOW, 20, 7, 20);
 			SetButtonAnimation( Table.eSIDE_COLOR.DARK_WHITE );
 			_ex_chg_color[1] = getChangeColor( Table.COLOR_DISABLE_LABEL, _ex_now_color[1], _ex_chg_count );
@@ -413,7 +413,7 @@ public class NodeButton : StatusButton {
 	override public void Resume(int id, int level, int node) {
 		base.Resume(id, level, node);
 
-		if ( d.character[_id].node[_lv].data[_node].state == DataStatus.eSTATE.LOCK ) {
+		if ( d.character[_id].node[_lv].data[_node].state == DataStatus.eSTATE.DISABLED ) {
 			RestoreColor(Table.COLOR_DISABLE, Table.COLOR_DISABLE_SIDE, Table.COLOR_STATUS_SHADOW);
 			_appear(Table.COLOR_DISABLE, id, level, node, 1);
 		} else if ( d.character[_id].node[_lv].data[_node].state == DataStatus.eSTATE.ENABLED ) {
@@ -446,7 +446,7 @@ public class NodeButton : StatusButton {
 	void _invalidation(int speed) {
 		_ex_sprite[0].HideSetForce(_ex_sprite[0].IDGetParts("root"), true, false);
 		_ex_chg_color[1] = getChangeColor(Table.COLOR_TABLE_LABEL, _ex_now_color[1], 10);
-		if ( d.character[_id].node[_lv].data[0].state == DataStatus.eSTATE.LOCK ) {
+		if ( d.character[_id].node[_lv].data[0].state == DataStatus.eSTATE.DISABLED ) {
 			Table.SetLockEndAnimation(_item_sprite);
 		}
 		_id = -1;

@@ -261,7 +261,7 @@ public class ParentPig : Pig {
 			}
 
 			// エフェクトをだすパーツ.
-			_feelings.Init(_parts[(int)ePARTS.ARM_R], _parts[(int)ePARTS.HEAD]);
+			_feelings.Init(_parts[(int)ePARTS.FACE], _parts[(int)ePARTS.HIP]);
 
 			// プレイエリア初期化.
 			_play_area.Init(this);
@@ -283,7 +283,7 @@ public class ParentPig : Pig {
 	void InitDirection() {
 		if (d.IsMaster(DATA_ID, WALK_FR, 0)) {
 			_direction	= (eDIR)UnityEngine.Random.Range(0, 7);
-			if (_direction == eDIR.UPWARD || _direction == eDIR.MIXED_UPWARD) {
+			if (_direction == eDIR.UPWARD || _direction == eDIR.DIAGONAL_UPWARD) {
 				int rand = UnityEngine.Random.Range(0, 8);
 				if (rand == 1) {
 					_direction = eDIR.DOWNWARD;
@@ -316,7 +316,7 @@ public class ParentPig : Pig {
 			if (d.IsHibernation()) {
 				StartHibernation();
 			} else {
-				if (d.opening == Data.eOPENING.NONE) {
+				if (d.opening == Data.eOPENING.OFF) {
 					SetNextBehavior();
 				}
 			}
@@ -324,7 +324,7 @@ public class ParentPig : Pig {
 			_init = true;
 			return;
 		}
-		if (d.opening != Data.eOPENING.NONE) {
+		if (d.opening != Data.eOPENING.OFF) {
 			DisappearLoop();
 			// 生き返る.
 			RestartLoop();
@@ -796,7 +796,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 		}
 		d.Save();
 
-		_food.Eating(_upper_parts[(int)ePARTS.MOUTH].gameObject, 200);
+		_food.Eating(_upper_parts[(int)ePARTS.NOSE].gameObject, 200);
 		_force_target.Ignore();
 	}
 
@@ -865,7 +865,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 		bool	over_area = false;
 
 		// エリア外から入ろうとしていないかの確認.
-		if (_direction == eDIR.UPWARD || _direction == eDIR.MIXED_UPWARD) {		// 左上.
+		if (_direction == eDIR.UPWARD || _direction == eDIR.DIAGONAL_UPWARD) {		// 左上.
 			if (transform.localPosition.y > _AREA_LIMIT_L_TOP.transform.localPosition.y + 50f) {
 				over_area = true;
 			}
@@ -898,7 +898,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 				}
 			}
 			// 上方向.
-			else if (_direction == eDIR.MIXED_UPWARD) {
+			else if (_direction == eDIR.DIAGONAL_UPWARD) {
 				if (m.dir == eDIR.UPWARD) {
 					if (_R_collider_list.Count > 0) {
 						_impossible_to_turn	= eSIDE.RIGHT;
@@ -913,7 +913,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 			}
 			// 斜め上方向.
 			else if (_direction == eDIR.HORIZONTAL_UPWARD) {
-				if (m.dir == eDIR.MIXED_UPWARD) {
+				if (m.dir == eDIR.DIAGONAL_UPWARD) {
 					if (_R_collider_list.Count > 0) {
 						_impossible_to_turn	= eSIDE.RIGHT;
 						ret					= false;
@@ -1008,7 +1008,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 	}
 
 	private void _sleeping_on_status_tab() {
-		if (d.opening == Data.eOPENING.NONE) {
+		if (d.opening == Data.eOPENING.OFF) {
 			if (_pm._event == PigManager.eEVENT.STATUS || _pm._tab == PigManager.eTAB.MODE_4 || _pm._tab == PigManager.eTAB.MODE_5) {
 				transform.localPosition = Vector2.MoveTowards(transform.localPosition, _status_sleep_target, 100 * Time.deltaTime);
 			} else {
@@ -1116,7 +1116,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 				SetSleepCollider();
 				_target = GetFitScreenTarget();
 			} else if (_feed_state == eFEED.FEEDING) {
-				if (d.opening == Data.eOPENING.NONE) {
+				if (d.opening == Data.eOPENING.OFF) {
 					if (_boobs._pigs_count == _little_pig.Count) {
 						if (d.stomach[0] < 200) {
 							d.StomachRecover(Data.eSON.PIG, 0);
@@ -1682,7 +1682,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 		_adjust_walk_face_dir		= PigAnimation.eFACE_DIR.MAX;
 		_adjust_run_face_dir		= PigAnimation.eFACE_DIR.MAX;
 		_adjust_sitting_face_dir	= PigAnimation.eFACE_DIR.MAX;
-		if (d.opening == Data.eOPENING.NONE) {
+		if (d.opening == Data.eOPENING.OFF) {
 			if (_face_dir != PigAnimation.eFACE_DIR.DOWN || !IsPossibleToSleep()) {
 				if (_face_dir != PigAnimation.eFACE_DIR.DOWN) {
 					_to_face_dir = PigAnimation.eFACE_DIR.DOWN;
@@ -1782,6 +1782,11 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 		_force_target.Ignore();
 		SetShadowColor(tab);
 		_play_area.ChangeTab(tab);
+	}
+
+	//! 指で指定した移動先を解除.
+	public void Release() {
+		_force_target.Ignore();
 	}
 
 	override protected bool IsPossibleToSleep() {

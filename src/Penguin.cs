@@ -355,7 +355,7 @@ public class Penguin : Chick
 	public override void Admission(Hole hole, bool quickly)
 	{
 		base.gameObject.SetActive(value: true);
-		HideSetForce(fc: false);
+		HideSetForce(invisible: false);
 		_hole = hole;
 		InitDir();
 		_collider.radius = _default_collider_radius;
@@ -368,7 +368,7 @@ public class Penguin : Chick
 		{
 			vector = GetPlayPos(correct: true);
 			_hole._force_visible = true;
-			_play_area.SetFriendPosZForHole(PlayPosIndex(), only_premium: false);
+			_play_area.SetFriendPosZForHole(PlayPosIndex(), restore: false);
 		}
 		else
 		{

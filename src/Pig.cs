@@ -10,7 +10,7 @@ public class Pig : PigAnimation
     protected SettingManager _setting;
 
     public static readonly string[] PARTS_NAME = new string[]{ 
-        "Body", "Shoulder", "Face", "Ear_R", "Ear_L", "Eye_R", "Eye_L", "Nose", "Nose_Top", "ForeFoot_R", "ForeFoot_R_Top", "ForeFoot_L" ,"ForeFoot_L_Top", "Hip", "BackFoot_R", "BackFoot_R_Top", "BackFoot_L", "BackFoot_L_Top", "Tail" 
+        "Body", "Shoulder", "Face", "Ear_R", "Ear_L", "Eye_R", "Eye_L", "Nose", "Nose_Top", "ForeFoot_R", "ForeFoot_R_Top", "ForeFoot_L" ,"ForeFoot_L_Top", "Hip", "BackFoot_L", "BackFoot_L_Top", "BackFoot_R", "BackFoot_R_Top", "Tail" 
     };
 
     public enum ePARTS
@@ -1145,7 +1145,7 @@ public class Pig : PigAnimation
     public void PlayOink(int id, int lv, int node)
     {
        if(d.volume == 1) {
-            if(d.opening == Data.eOPENING.START || (d.opening == Data.eOPENING.BTN && d.IsMaster(id, lv, node))) {
+            if(d.opening == Data.eOPENING.START || (d.opening == Data.eOPENING.OFF && d.IsMaster(id, lv, node))) {
                 _audio_oink.Stop();
                 _audio_oink.clip = _clip_oink;
                 _audio_oink.Play();
@@ -1156,19 +1156,19 @@ public class Pig : PigAnimation
     public void SetShadowColor(PigManager.eTAB tab)
     {
         Color col;
-        if(tab == PigManager.eTAB.STATUS) {
+        if(tab == PigManager.eTAB.MODE_2) {
             col = Table.COLOR_TABLE_LABEL;
             _cb_shadow.SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref col);
             col = Table.COLOR_STATUS_SHADOW;
             _cb_upper_shadow.SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref col);
         }
-        else if(tab == PigManager.eTAB.COLLECTION) {
+        else if(tab == PigManager.eTAB.MODE_4) {
             col = Table.COLOR_COLLECTION_PEDESTAL_SIDE;
             _cb_shadow.SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref col);
             col = Table.COLOR_COLLECTION_SHADOW;
             _cb_upper_shadow.SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref col);
         }
-        else if(tab == PigManager.eTAB.SETTING) {
+        else if(tab == PigManager.eTAB.MODE_5) {
             col = Table.COLOR_SETTING_ON;
             _cb_shadow.SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref col);
             col = Table.COLOR_SETTING_SHADOW;

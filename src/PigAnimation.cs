@@ -1,5 +1,4 @@
 using UnityEngine;
-using Params;
 
 public class PigAnimation : StateObject
 {

@@ -2179,7 +2179,7 @@ public class PigManager : Module
 	{
 		for ( int i = 0; i < _parent_pig._little_pig.Count; i++ )
 		{
-			EventLittlePig eventLittlePig = (EventLittlePig)_parent_pig._little_pig[i];
+			LittlePig eventLittlePig = (LittlePig)_parent_pig._little_pig[i];
 			if ( eventLittlePig.running )
 			{
 				eventLittlePig.RequestSearchPath();
@@ -2328,7 +2328,7 @@ public class PigManager : Module
 					{
 						for ( int i = 0; i < _parent_pig._little_pig.Count; i++ )
 						{
-							EventLittlePig obj = (EventLittlePig)_parent_pig._little_pig[i];
+							LittlePig obj = (LittlePig)_parent_pig._little_pig[i];
 							if ( obj._state == ExObject.eSTATE.SLEEP )
 							{
 								return false;
@@ -2424,7 +2424,7 @@ public class PigManager : Module
 			int count = 0;
 			for ( int i = 0; i < _parent_pig._little_pig.Count; i++ )
 			{
-				EventLittlePig obj = (EventLittlePig)_parent_pig._little_pig[i];
+				LittlePig obj = (LittlePig)_parent_pig._little_pig[i];
 				if ( obj.IsAdequatePosition() && obj._stay_state == ExObject.eSTAY.SITTING )
 				{
 					count++;
@@ -2469,7 +2469,7 @@ public class PigManager : Module
 			int count = 0;
 			for ( int i = 0; i < _parent_pig._little_pig.Count; i++ )
 			{
-				EventLittlePig obj = (EventLittlePig)_parent_pig._little_pig[i];
+				LittlePig obj = (LittlePig)_parent_pig._little_pig[i];
 				if ( obj.IsAdequatePosition() && obj._stay_state == ExObject.eSTAY.LOOKIN )
 				{
 					count++;
@@ -2540,7 +2540,7 @@ public class PigManager : Module
 		// イベント終了とともにフレンズ自身の「見まもる」状態を解除し，発生条件を整える
 		for( int i = 0; i < _parent_pig._little_pig.Count; i++ )
 		{
-			EventLittlePig obj = (EventLittlePig)_parent_pig._little_pig[i];
+			LittlePig obj = (LittlePig)_parent_pig._little_pig[i];
 			obj.ClearEvent();
 		}
 	}
@@ -2645,7 +2645,7 @@ public class PigManager : Module
 		_parent_pig.StopActionSound();
 		for ( int i = 0; i < _parent_pig._little_pig.Count; i++ )
 		{
-			EventLittlePig obj = (EventLittlePig)_parent_pig._little_pig[i];
+			LittlePig obj = (LittlePig)_parent_pig._little_pig[i];
 			
 			if ( obj.running )
 			{
@@ -2786,6 +2786,7 @@ public class PigManager : Module
     {
         Log( "[OINK] <PlayVideo>" );
         _video_playing = true;
+        _old_volume = d.volume;
         WebMediator.PlayVideo();
     }
     

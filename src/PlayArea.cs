@@ -670,7 +670,7 @@ public class PlayArea : Module
 		}
 		for (int no = 0; no < _sprite_f_text.Length; no++)
 		{
-			if (d.lang == Data.eLANG.JP && no > 6 && season == Data.eSEASON.SUMMER)
+			if (d.lang == Data.eLANG.JA && no > 6 && season == Data.eSEASON.SUMMER)
 			{
 				_sprite_f_text[no].transform.localScale = new Vector3(_sprite_f_text[0].transform.localScale.x * 0.78f, _sprite_f_text[0].transform.localScale.y * 0.78f, 1);
 			}

@@ -874,7 +874,7 @@ public class PresentBox : StateObject
 								}
 							}
 						}
-						else if (pig._direction == ExObject.eDIR.UPWARD_SIDE)
+						else if (pig._direction == ExObject.eDIR.DIAGONAL_UPWARD)
 						{
 							if (pig._side == ExObject.eSIDE.LEFT)
 							{
@@ -1313,7 +1313,7 @@ public class PresentBox : StateObject
 					SettingButton sb = (SettingButton)b;
 
 					// サウンドボタン
-					if (sb._setting_type == SettingButton.eSETTING_TYPE.SOUND)
+					if (sb._setting_type == SettingButton.eSETTING_TYPE.VOLUME)
 					{
 						transform.localPosition = new Vector3(transform.localPosition.x + 1, transform.localPosition.y, transform.localPosition.z);
 					}

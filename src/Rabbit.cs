@@ -115,7 +115,7 @@ public class Rabbit : Penguin {
                 SetXYPosition();
                 this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, _zoder._z_pos[no]);
 
-                if (d.IsMaster(DATA_ID, WALK_FR) && _state != eSTATE.TURN && _state != eSTATE.EATING && _state != eSTATE.SLEEP) {
+                if (d.IsMaster(DATA_ID, WALK_FR, 0) && _state != eSTATE.TURN && _state != eSTATE.EATING && _state != eSTATE.SLEEP) {
                     bool stayed = false;
                     if (_pm._event != PigManager.eEVENT.STATUS) {
                         if (_state != eSTATE.STAY) {
@@ -184,7 +184,7 @@ public class Rabbit : Penguin {
 
 		// random color.
 		_color = Rabbit.eCOLOR.YELLOW;
-		if (d.IsMaster(DATA_ID, 4)) {
+		if (d.IsMaster(DATA_ID, 4, 0)) {
 			_color = (eCOLOR)(Random.Range((int)Rabbit.eCOLOR.NONE + 1, (int)Rabbit.eCOLOR.YELLOW + 1));
 		}
 

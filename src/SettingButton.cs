@@ -104,12 +104,12 @@ public class SettingButton : Table
 	{
 		if( _table_state == eTABLE_STATE.NONE )
 		{
-			Concave( _pm.GetBgColor(), COLOR_SETTING_ON, COLOR_SETTING_ON, COLOR_SETTING_SHADOW, wait:0, speed:100 );
+			Concave( _pm.GetBgColor(), COLOR_SETTING_ON, COLOR_SETTING_ON, COLOR_SETTING_SHADOW, chg_color_count:0, speed:100 );
 			SetButtonAnimation( eSIDE_COLOR.DARK_WHITE );
 		}
 		else
 		{
-			Concave( COLOR_SETTING_OFF, COLOR_SETTING_ON, COLOR_SETTING_ON, COLOR_SETTING_SHADOW, wait:0, speed:100 );
+			Concave( COLOR_SETTING_OFF, COLOR_SETTING_ON, COLOR_SETTING_ON, COLOR_SETTING_SHADOW, chg_color_count:0, speed:100 );
 			SetButtonAnimation( eSIDE_COLOR.DARK_WHITE );
 		}
 		
@@ -125,12 +125,12 @@ public class SettingButton : Table
 	{
 		if( _table_state == eTABLE_STATE.NONE )
 		{
-			Convex( _pm.GetBgColor(), COLOR_SETTING_OFF, COLOR_SETTING_OFF_SIDE, COLOR_SETTING_SHADOW, wait:20, speed:7, rot:20 );
+			Convex( _pm.GetBgColor(), COLOR_SETTING_OFF, COLOR_SETTING_OFF_SIDE, COLOR_SETTING_SHADOW, chg_color_count:20, offset:7, speed:20 );
 			SetButtonAnimation( eSIDE_COLOR.DARK_WHITE );
 		}
 		else
 		{
-			Convex( COLOR_SETTING_ON, COLOR_SETTING_OFF, COLOR_SETTING_OFF_SIDE, COLOR_SETTING_SHADOW, wait:20, speed:7, rot:20 );
+			Convex( COLOR_SETTING_ON, COLOR_SETTING_OFF, COLOR_SETTING_OFF_SIDE, COLOR_SETTING_SHADOW, chg_color_count:20, offset:7, speed:20 );
 			SetButtonAnimation( eSIDE_COLOR.DARK_WHITE );
 		}
 		
@@ -153,7 +153,7 @@ public class SettingButton : Table
 	
 	public void Pause()
 	{
-		Concave( COLOR_SETTING_OFF, _pm.GetBgColor(), _pm.GetBgColor(), COLOR_SETTING_SHADOW, wait:20, speed:20 );
+		Concave( COLOR_SETTING_OFF, _pm.GetBgColor(), _pm.GetBgColor(), COLOR_SETTING_SHADOW, chg_color_count:20, speed:20 );
 		SetButtonAnimation( eSIDE_COLOR.DARK_WHITE );
 		_sprite_text.HideSetForce( _sprite_text.IDGetParts( "parts" ), false, true );
 	}

@@ -24,7 +24,7 @@ public class SettingManager : TabManager {
 	void Start () {
         d = GameObject.Find("Manager").GetComponent<Data>();
         _pm = GameObject.Find("Character").GetComponent<PigManager>();
-		_parent_pig = GameObject.Find("Character/Camera/View/ParentPig").GetComponent<EventParentPig>();
+		_parent_pig = GameObject.Find("Character/Camera/View/ParentPig").GetComponent<ParentPig>();
 
         _sb[VOL] = this.transform.Find("Volume").gameObject.GetComponent<SettingButton>();
 		_sb[VOL].SetTextID(0, 1);	// Definition of key.txt.

@@ -780,7 +780,7 @@ public class StatusManager : TabManager {
 
         if (_current_cb_entity != null &&
             lv._lv  != IGNORE &&
-            d.character[lv._id].node[lv._lv].data[0].state != DataStatus.eSTATE.DISABLE) {
+            d.character[lv._id].node[lv._lv].data[0].state != DataStatus.eSTATE.DISABLED) {
 
           if (target._table_state == Table.eTABLE_STATE.CONVEX ||
               target._table_state == Table.eTABLE_STATE.NONE) {
@@ -1027,7 +1027,7 @@ public class StatusManager : TabManager {
           }
         }
         else if (unlock.lv != IGNORE &&
-                 unlock.type == DataStatus.sUNLOCK.eTYPE.NEW_CHAR) {
+                 unlock.type == DataStatus.sUNLOCK.eTYPE.UNLOCK) {
           if (!Unlock(LV, unlock, unlock.lv)) {
             return;
           }

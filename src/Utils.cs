@@ -276,26 +276,26 @@ public static class Utils
 	{
 		ExObject.eSIDE side = ExObject.eSIDE.LEFT;
 		if(parent_pig._direction == ExObject.eDIR.UPWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_R_TOP].transform.position,
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_R_TOP].transform.position,
 				parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.DIAGONAL_UPWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_R_TOP].transform.position,
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_R_TOP].transform.position,
 				parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L_TOP].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.HORIZONTAL_UPWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_L].transform.position,
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_L].transform.position,
 				parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L_TOP].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.HORIZONTAL){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.SPINE_C_1].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.BELLY].transform.position, pos);
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.SHOULDER].transform.position,
+				parent_pig._upper_parts[(int)Pig.ePARTS.HIP].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.DOWNWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.BELLY].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.SPINE_C_1].transform.position, pos);
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.HIP].transform.position,
+				parent_pig._upper_parts[(int)Pig.ePARTS.SHOULDER].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.DIAGONAL_DOWNWARD){
 			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_L].transform.position, pos);
+				parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_L].transform.position, pos);
 		}else{
 			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_L].transform.position, pos);
+				parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_L].transform.position, pos);
 		}
 		return side;
 	}
@@ -305,26 +305,26 @@ public static class Utils
 	{
 		ExObject.eSIDE side = ExObject.eSIDE.LEFT;
 		if(parent_pig._direction == ExObject.eDIR.UPWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_R_TOP].transform.position,
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_R_TOP].transform.position,
 				parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.DIAGONAL_UPWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_R_TOP].transform.position,
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_R_TOP].transform.position,
 				parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L_TOP].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.HORIZONTAL_UPWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_L].transform.position,
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_L].transform.position,
 				parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L_TOP].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.HORIZONTAL){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_R_TOP].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.BELLY].transform.position, pos);
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_R_TOP].transform.position,
+				parent_pig._upper_parts[(int)Pig.ePARTS.HIP].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.DOWNWARD){
-			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.BELLY].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.SPINE_C_1].transform.position, pos);
+			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.HIP].transform.position,
+				parent_pig._upper_parts[(int)Pig.ePARTS.SHOULDER].transform.position, pos);
 		}else if(parent_pig._direction == ExObject.eDIR.DIAGONAL_DOWNWARD){
 			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_L].transform.position, pos);
+				parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_L].transform.position, pos);
 		}else{
 			side = Utils.PointSegment(parent_pig._upper_parts[(int)Pig.ePARTS.BACKFOOT_L].transform.position,
-				parent_pig._upper_parts[(int)Pig.ePARTS.THIGH_L].transform.position, pos);
+				parent_pig._upper_parts[(int)Pig.ePARTS.FOREFOOT_L].transform.position, pos);
 		}
 		return side;
 	}
