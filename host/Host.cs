@@ -16,6 +16,7 @@ public class Host
 	public Host(string[] args)
 	{
 		Engine.Reset();
+		Statics.Restore();
 		string prefs = "game.prefs";
 		int seed = 0;
 		Application.platform = RuntimePlatform.IPhonePlayer;
@@ -145,7 +146,7 @@ public class Host
 	// look: what a player would see. One line an active object that has a script and something shown (a sprite
 	// that is not hidden, a text, a sprite renderer), with its screen position, its scripts, the SpriteStudio
 	// animations playing under it (name:animation@frame, * while playing) and its texts; things shown outside any
-	// scripted object get a line of their own.
+	// scripted object get a line of their own. A SpriteStudio root that has never played an animation draws nothing.
 
 	public string Look()
 	{
@@ -214,11 +215,8 @@ public class Host
 	{
 		string rel = (t == top) ? "" : Relative(top, t) + ":";
 		Script_SpriteStudio_Root ss = t.GetComponent<Script_SpriteStudio_Root>();
-		if (ss != null && ss.enabled && Visible(ss))
-		{
-			string a = ss.AnimationName;
-			shown.Add((rel == "" ? "ss:" : rel) + (a == "" ? "-" : a + "@" + ss.FrameNoNow + (ss.AnimationCheckPlay() ? "*" : "")));
-		}
+		if (ss != null && ss.enabled && ss.AnimationName != "" && Visible(ss))
+			shown.Add((rel == "" ? "ss:" : rel) + ss.AnimationName + "@" + ss.FrameNoNow + (ss.AnimationCheckPlay() ? "*" : ""));
 		TextMesh tm = t.GetComponent<TextMesh>();
 		if (tm != null && tm.text != "") shown.Add(rel + "\"" + tm.text.Replace("\n", "\\n") + "\"");
 		SpriteRenderer sr = t.GetComponent<SpriteRenderer>();
@@ -233,7 +231,7 @@ public class Host
 		return s;
 	}
 
-	// a root is shown unless its "root" part (if any) is hidden, or all its parts are
+	// a root that has played an animation is shown unless its "root" part (if any) is hidden, or all its parts are
 	static bool Visible(Script_SpriteStudio_Root ss)
 	{
 		int root = ss.IDGetParts("root");

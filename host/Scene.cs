@@ -303,18 +303,18 @@ public static class Scene
 			Transform cb = Button<CharacterButton>(ca, "CharacterButton", -225 + 90 * i, 0, 80, 60).transform;
 			SS(cb, "status_text", "parts");
 			SS(cb, "status_label", "parts");
-			SS(cb, "status_item", "parts parts_1 parts_3");
+			SS(cb, "status_item", "parts_1 parts_3");
 			for (int n = 0; n < 2; n++) SS(cb, "status_number", "parts", 10 - 12 * n, -15);
 
 			Transform lv = Button<LevelButton>(la, "Level", -225 + 90 * i, 0, 80, 60).transform;
 			SS(lv, "status_text", "parts");
-			SS(lv, "status_item", "parts parts_1 parts_3");
+			SS(lv, "status_item", "parts_1 parts_3");
 			for (int n = 0; n < 2; n++) SS(lv, "status_number", "parts", 10 - 12 * n, -15);
 
 			Transform nd = Button<NodeButton>(na, "Node", -225 + 90 * i, 0, 80, 60).transform;
 			SS(nd, "status_text", "root");
 			SS(nd, "status_label", "root");
-			SS(nd, "status_item", "parts parts_1 parts_3");
+			SS(nd, "status_item", "parts_1 parts_3");
 			for (int n = 0; n < NodeButton.MAX; n++) SS(nd, "status_number", "root", 30 - 9 * n, -15);
 		}
 		SS(ca, "status_level_up", "parts");

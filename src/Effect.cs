@@ -10,7 +10,7 @@ using UnityEngine;
 
 public class Effect : Module
 {
-	private const float	EMIT_INTERVAL	= 0.2f;		// 泡を出す間隔
+	private const float	EMIT_INTERVAL	= 0.3f;		// 泡を出す間隔
 	private const float	ARRIVE_DIST		= 1.0f;		// 到着とみなす距離
 
 	private Transform	_target;		// 飛んでいく先(親ブタのパーツ)

@@ -40,8 +40,8 @@ public class Opening : Module
 	private const float	TITLE_START_TIME		= 1.0f;		// 最初の文字が出るまで
 	private const float	TITLE_INTERVAL			= 0.3f;		// 文字が出る間隔
 	private const float	TITLE_VISIBLE_TIME		= 2.5f;		// 最後の文字が出てから泡になるまで
-	private const float	RESTART_LIMIT_TIME		= 3.0f;		// 親ブタが見えなくなっている時間
-	private const float	RESTART_END_LIMIT_TIME	= 2.0f;		// 見えてから生き返るまで
+	private const float	RESTART_LIMIT_TIME		= 2.0f;		// 親ブタが見えなくなっている時間
+	private const float	RESTART_END_LIMIT_TIME	= 1.0f;		// 見えてから生き返るまで
 	private const float	SKIP_LIMIT_TIME			= 0.1f;		// スキップ時
 	private const int	SKIP_VOICE_MAX			= 100;		// 語りを飛ばす上限
 

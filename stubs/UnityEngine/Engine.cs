@@ -35,6 +35,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// the old scene is gone, as after a restart: what a script still holds of it compares equal to null
+			foreach (GameObject root in _roots.ToArray()) MarkDestroyed(root);
+			foreach (Object asset in Resources._assets.Values) if (asset is GameObject) MarkDestroyed((GameObject)asset);
 			_roots.Clear();
 			_components.Clear();
 			_sorted = null;
