@@ -1,10 +1,12 @@
 /*
  * Directs the first-run opening and tutorial. PigManager adds it to Character while d.opening is
  * not OFF and calls one entry for the saved stage:
- *   START        StartOpening: the sow lies feeding, the title letters appear one by one over the
- *                piglets, who fade away, the letters turn into bubbles that fly into the sow, she
+ *   START        StartOpening: the sow lies feeding among her piglets (shown for the opening even
+ *                if unborn), the title letters appear one by one and each letter's piglet fades
+ *                away (LittlePig.EndTitle); the letters turn into bubbles that fly into the sow, she
  *                fades out and comes back (OpeningRestart). Her restart ends in PigRestarted, the
- *                Title ends its bubbles and calls EndTitle(false), and the opening voice plays.
+ *                Title ends its bubbles and calls EndTitle(false), the unborn piglets are put away
+ *                and the opening voice plays. Quitting before HAPPY_POINT replays it from the start.
  *   HAPPY_POINT  EndTitle(true): only the last lines of the opening voice.
  *   AFTER_HAPPY  EndFirstAppear: the happy-point lesson.
  *   AFTER_ICON   EndFirstIconAppear: the icon lesson.
@@ -121,7 +123,7 @@ public class Opening : Module
 		_step = eSTEP.PRE_TITLE;
 	}
 
-	// 親ブタは授乳中、文字が一つずつ仔ブタの上に出る
+	// 親ブタは授乳中、文字が一つずつ出て、その仔ブタが消えていく
 	private void StartTitle() {
 		Log("");
 		_parent_pig.OpeningFeed();

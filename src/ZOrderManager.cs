@@ -1,6 +1,7 @@
 /*
  * Gives every object in the play area its draw depth (on Character). SortList collects the
- * active ExObjects under Character whose no is a real slot (0 to NO_MAX-1) and orders them from
+ * active ExObjects under Character whose no is a real slot (0 to NO_MAX-1; a bare GenericTarget is
+ * an unseen target that carries its owner's no, so it is left out) and orders them from
  * the lowest on the screen to the highest; DecideZOrder hands them z slots in that order, so what
  * stands lower is nearer the camera (a smaller z). Each object reads _z_pos[no] and adds its own
  * small offsets (up to about 500), so the slots are Z_PITCH apart. The sow reads no slot, so
@@ -44,7 +45,7 @@ public class ZOrderManager : Module
 			_z_pos[obj.no] = Z_FRONT + i * Z_PITCH;
 
 			// 親ブタは自分でzを読まない
-			if (obj.no == ExObject.NO_PARENT) {
+			if (obj is ParentPig) {
 				Vector3	pos = obj.transform.localPosition;
 				obj.transform.localPosition = new Vector3(pos.x, pos.y, _z_pos[obj.no]);
 			}
@@ -58,6 +59,10 @@ public class ZOrderManager : Module
 			}
 			ExObject[]	objs = child.GetComponents<ExObject>();
 			for (int i = 0; i < objs.Length; i++) {
+				// 目標(GenericTarget そのもの)は見えないので、持ち主の no を使わせない
+				if (objs[i].GetType() == typeof(GenericTarget)) {
+					continue;
+				}
 				if (objs[i].no >= 0 && objs[i].no < ExObject.NO_MAX) {
 					_list.Add(objs[i]);
 				}
