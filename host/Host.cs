@@ -131,13 +131,15 @@ public class Host
 		done = true;
 	}
 
-	// the screen point of the centre of a named object's collider (its own, else the first in its children), found
-	// as GameObject.Find finds it
+	// the screen point of the centre of a named object's collider (its own, else its child "collider", else the first
+	// in its children), found as GameObject.Find finds it
 	public Vector2 Centre(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		if (go == null) throw new ArgumentException("no active object " + name);
-		Collider2D c = go.GetComponent<Collider2D>() ?? go.GetComponentInChildren<Collider2D>();
+		Transform child = go.transform.Find("collider");
+		Collider2D c = go.GetComponent<Collider2D>() ?? ((child != null) ? child.GetComponent<Collider2D>() : null)
+			?? go.GetComponentInChildren<Collider2D>();
 		Vector3 world = (c != null) ? c.bounds.center : go.transform.position;
 		return Camera.main.WorldToScreenPoint(world);
 	}
@@ -256,3 +258,4 @@ public class Host
 		return string.Format("#{0:X2}{1:X2}{2:X2}", (int)(c.r * 255 + 0.5f), (int)(c.g * 255 + 0.5f), (int)(c.b * 255 + 0.5f));
 	}
 }
+

@@ -9,7 +9,14 @@ public static class Program
 	{
 		Host host = new Host(args);
 		string line;
-		while (!host.done && (line = Console.ReadLine()) != null) host.Run(line);
+		while (!host.done && (line = Console.ReadLine()) != null)
+		{
+			try { host.Run(line); }
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+			{
+				Console.Error.WriteLine("bad input line '" + line + "': " + e.Message);
+			}
+		}
 		host.Quit();
 		return 0;
 	}

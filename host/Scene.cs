@@ -2,15 +2,16 @@
 // look up (names, components, colliders, layers, SpriteStudio roots with their parts, audio sources, the inspector
 // fields the scene fills), registers the prefabs that Resources.Load and Instantiate need, and declares the layer
 // table and the script execution order.
-// Units: the main camera (Character/Camera) shows 2 * ORTHO world units in height; View and everything under it are
-// at scale 1, so a View-local unit is a world unit. On the default 720 x 1280 screen the play area (AreaLimit) is
-// x -270..270, y -240..480, and the UI row (View/UI) sits near the bottom.
-using System.Collections.Generic;
+// Units: the cameras show 2 * ORTHO world units in height (Unity units, as AddPointText's 0.05 a second, the 0.1 drag
+// threshold in Manager.TouchLittlePig and StatusManager's 0.05 margin take them); Character/Camera is scaled by
+// 1 / PIXELS, so View and everything under it are in the pixel-like units of the scripts' constants. On the default
+// 720 x 1280 screen the play area (AreaLimit) is View x -270..270, y -240..480, and View/UI sits near the bottom.
 using UnityEngine;
 
 public static class Scene
 {
-	public const float ORTHO = 480f;
+	public const float PIXELS = 100f;                 // View units in a world unit
+	public const float ORTHO = 480f / PIXELS;
 
 	// the project's layer table (Unity's tag manager): user layers from 8 up
 	static readonly string[] LAYERS = {
@@ -74,13 +75,14 @@ public static class Scene
 		// Script Execution Order. PigManager.Start finds Icon_n, HappyPoint, Tree_n, Flower_n before their own Start
 		// hides them, so those come after it. On the first tick, the components that initialise (and hide) themselves
 		// in their first FixedUpdate run before PigManager.FixedUpdate, so that what it shows on that tick (the
-		// welcome-back gift box) is not hidden again.
+		// welcome-back gift box) is not hidden again. The pigs stay after it (default order, created later): their
+		// first FixedUpdate may already sit down and count happies, which needs the HappyPoint that PigManager shows
+		// on that tick.
 		foreach (System.Type t in new[] { typeof(Icon), typeof(HappyManager), typeof(Tree), typeof(Flower) })
 			Engine.execution_order[t] = 10;
 		foreach (System.Type t in new[] { typeof(MealTable), typeof(TableMini), typeof(DlButton), typeof(SettingButton),
 			typeof(CharacterButton), typeof(LevelButton), typeof(NodeButton), typeof(PresentBox), typeof(Balloon),
-			typeof(Chick), typeof(Duck), typeof(Penguin), typeof(Rabbit), typeof(Bambi), typeof(Butterfly),
-			typeof(LittlePig), typeof(ParentPig) })
+			typeof(Chick), typeof(Duck), typeof(Penguin), typeof(Rabbit), typeof(Bambi), typeof(Butterfly) })
 			Engine.execution_order[t] = -10;
 	}
 
@@ -98,8 +100,6 @@ public static class Scene
 		b._clip_bgm_1 = (AudioClip)Resources.Load("bgm/bgm_1");
 		b._clip_sleep = (AudioClip)Resources.Load("bgm/sleep");
 
-		PlayArea();
-
 		Cam(Make("Camera_Background", null, 0, 0, 100));
 		GameObject camera_ui = Make("CameraUI", null);
 		Cam(camera_ui);
@@ -114,10 +114,12 @@ public static class Scene
 		Audio(character, 1, "se/tab");
 		GameObject camera = Make("Camera", character.transform);
 		camera.tag = "MainCamera";
+		camera.transform.localScale = new Vector3(1 / PIXELS, 1 / PIXELS, 1 / PIXELS);
 		Cam(camera);
 		Transform view = Make("View", camera.transform).transform;
 
 		UI(view);
+		PlayArea(view);
 		SS(view, "touch", "root");
 		Make("AREA_LIMIT_L_TOP", view).AddComponent<AreaLimit>();
 		Make("AREA_LIMIT_R_BOTTOM", view).AddComponent<AreaLimit>();
@@ -243,9 +245,10 @@ public static class Scene
 
 	//---------------------------------------------------------------------------------------------------------
 
-	static void PlayArea()
+	// PlayArea's positions are in View units (its tables, and GetPlayPos read them back as View-local), so it is under View
+	static void PlayArea(Transform view)
 	{
-		GameObject pa = Make("PlayArea", null);
+		GameObject pa = Make("PlayArea", view);
 		pa.AddComponent<PlayArea>();
 		float[] lx = { -119, -79, -39, 1, 41, -101, -61, -21, 19, 59 };
 		for (int i = 0; i < 10; i++) Labelled(Make("pos_" + (i + 1), pa.transform, lx[i], (i < 5) ? -39 : -71));

@@ -23,9 +23,12 @@ static class Statics
 		foreach (KeyValuePair<FieldInfo, object> f in _first) f.Key.SetValue(null, Copy(f.Value));
 	}
 
+	// arrays and lists (Happy's shared add_point list) are filled in place, so each start gets a fresh copy
 	static object Copy(object value)
 	{
 		Array a = value as Array;
-		return (a != null) ? a.Clone() : value;
+		if (a != null) return a.Clone();
+		if (value is System.Collections.ArrayList) return new System.Collections.ArrayList((System.Collections.ArrayList)value);
+		return value;
 	}
 }

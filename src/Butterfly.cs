@@ -87,7 +87,7 @@ public class Butterfly : GenericTarget {
 
         int k = 0;
         for (int i = 0; i < BUTTERFLY_MAX; i++) {
-            GameObject obj = GameObject.Find("Character/Camera/View/Butterfly_" + (i+1));
+            GameObject obj = transform.parent.Find("Butterfly_" + (i+1)).gameObject;	// 先に隠れた蝶も探す
             if (obj != null && obj.name != gameObject.name) {
                 _other_butterfly[k] = obj.GetComponent<Butterfly>();
                 k++;

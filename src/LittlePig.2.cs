@@ -115,10 +115,13 @@ public partial class LittlePig : Pig
                     return;
                 }
             }
-            // ボタンの上で止まっていたら、次の行動の前に降りる
+            // ボタンの上で止まっていたら、次の行動の前に降りる（上にいなければボタンを離すだけ）
             if (_climb_button != null && _geton_obj == null && _play_count <= 0 && !_sprite.AnimationCheckPlay()) {
-                StartGetOff();
-                return;
+                if (_climb_button._box_collider != null && _climb_button._box_collider.OverlapPoint(transform.position)) {
+                    StartGetOff();
+                    return;
+                }
+                _climb_button = null;
             }
 
             if (!_sprite.AnimationCheckPlay()) {
@@ -376,6 +379,12 @@ public partial class LittlePig : Pig
                 SetNextBehavior();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
+            if (_core_collision && _force_target.pos != Vector2.zero) {
+                // 母豚にぶつかって進めない時は、道を選び直す
+                _backward = false;
+                SetNextBehavior();
+                return;
+            }
             if (_force_target.pos == Vector2.zero && IsPossibleToScratch(_face_dir) && UnityEngine.Random.Range(0, 20) == 3) {
                 // 立ち止まって掻く
                 _on_walk_scratch = true;
@@ -448,6 +457,12 @@ public partial class LittlePig : Pig
                 SetNextBehavior();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
+            if (_core_collision && _force_target.pos != Vector2.zero) {
+                // 母豚にぶつかって進めない時は、道を選び直す
+                _backward = false;
+                SetNextBehavior();
+                return;
+            }
             PigAnimation.eFACE_DIR next = SetRunNextFaceDir();
             if (next != PigAnimation.eFACE_DIR.MAX && _face_dir != next && IsValidRunFace(next)) {
                 SetRunChgAnimation(_direction, _face_dir, next);
@@ -494,6 +509,12 @@ public partial class LittlePig : Pig
                 ArrivalTarget();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
+            if (_core_collision && _force_target.pos != Vector2.zero) {
+                // 母豚にぶつかって進めない時は、道を選び直す
+                _backward = false;
+                SetNextBehavior();
+                return;
+            }
             SetDashAnimation(_direction, _face_dir);
         }
     }

@@ -405,6 +405,22 @@ public partial class LittlePig : Pig
                 if (!_core_collision && Random.Range(0, 20) == 3) { _sub_state = eSUB_STATE.NORMAL; }
             }
 
+            // 転がりが他の行動で打ち切られた
+            if (_state != ExObject.eSTATE.ROLLING && _rolling_state != eROLLING_STATE.NONE)
+            {
+                _rolling_state = eROLLING_STATE.NONE;
+            }
+            // お乳に向かうのをやめた子豚は、取っておいた乳首を放す
+            if (_state != ExObject.eSTATE.FEED && _feed_state == eFEED_STATE.NONE && _feed_pos != Boobs.ePOS.IGNORE)
+            {
+                if (_parent_pig._boobs._pigs[(int)_feed_pos] == this)
+                {
+                    _parent_pig._boobs.ReleaseBoobs(_feed_pos);
+                }
+                _feed_pos = Boobs.ePOS.IGNORE;
+                _adjust_feed_pose = false;
+            }
+
             OperStomach();
             SetFeelingMilk();
             transform.localPosition = GetFixPosition();
