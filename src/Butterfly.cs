@@ -87,7 +87,7 @@ public class Butterfly : GenericTarget {
 
         int k = 0;
         for (int i = 0; i < BUTTERFLY_MAX; i++) {
-            GameObject obj = transform.parent.Find("Butterfly_" + (i+1)).gameObject;	// 先に隠れた蝶も探す
+            GameObject obj = transform.parent.Find("Butterfly_" + (i+1)).gameObject;	// 먼저 숨은 나비도 찾기
             if (obj != null && obj.name != gameObject.name) {
                 _other_butterfly[k] = obj.GetComponent<Butterfly>();
                 k++;
