@@ -388,7 +388,7 @@ public class DataStatus : Module {
         // The only node whose default state is ENABLED and whose default counter is 0, which makes
         // it the tree's entry point. Mastering it queues two callbacks and opens nodes 1 and 2 of
         // the same level; those come back as sibling events after the callbacks.
-        data = SetNode(node, 10, (eSTATE)GetInt(KEY_STATE+ID_PIG+"_0_0_0", (int)eSTATE.ENABLED), 50, 1, 1, GetUnlock(0), 4);
+        data = SetNode(node, 10, (eSTATE)GetInt(KEY_STATE+ID_PIG+"_0_0", (int)eSTATE.ENABLED), 50, 1, 1, GetUnlock(0), 4);
         // MasterParentPigNewStand also appears on nodes 1 and 2, so each of the three level-0
         // masteries runs it once.
         data.unlock[0] = new sUNLOCK(MasterParentPigNewStand);

@@ -36,6 +36,18 @@ public class Play : IDisposable
 		return new Play(prefs, args);
 	}
 
+	// a save whose opening is over, with these nodes (id, lv, node, ...) mastered as the status tab would have
+	// done it, started again
+	public static Play After(params int[] nodes)
+	{
+		Play p = new Play();
+		p.Run("wait 5");
+		p.d.SetOpening(Data.eOPENING.OFF);
+		for (int i = 0; i + 2 < nodes.Length; i += 3) p.d.Master(nodes[i], nodes[i + 1], nodes[i + 2]);
+		p.d.Save();
+		return p.Restart();
+	}
+
 	public void Run(params string[] lines)
 	{
 		foreach (string line in lines) host.Run(line);
