@@ -84,6 +84,9 @@ public static class Scene
 			typeof(CharacterButton), typeof(LevelButton), typeof(NodeButton), typeof(PresentBox), typeof(Balloon),
 			typeof(Chick), typeof(Duck), typeof(Penguin), typeof(Rabbit), typeof(Bambi), typeof(Butterfly) })
 			Engine.execution_order[t] = -10;
+		// CollectionManager's first FixedUpdate puts each box on its pedestal and gives them their z slot (no) before
+		// those initialise on that tick and the last of them hides the Collection panel
+		Engine.execution_order[typeof(CollectionManager)] = -20;
 	}
 
 	public static void Build()
@@ -198,7 +201,8 @@ public static class Scene
 		}
 		GameObject op = Make("OpButton", view, 0, -100);
 		op.AddComponent<OpButton>();
-		SS(op.transform, "status_button", "parts");
+		Script_SpriteStudio_Root op_ss = SS(op.transform, "status_button", "parts");
+		op_ss.AnimationPlay(op_ss.IndexGetAnimation("run"), 0, 0, 1, Script_SpriteStudio_Root.PlayStyle.NORMAL, null, 0, "_start", 0);    // its animation as the scene sets it, from the start
 		op.SetActive(false);
 	}
 
@@ -282,7 +286,7 @@ public static class Scene
 			SS(icon.transform, "status_button", "parts");
 			GameObject col = Make("collider", icon.transform);
 			col.layer = LayerMask.NameToLayer("UI");
-			col.AddComponent<BoxCollider2D>().size = new Vector2(80, 80);
+			col.AddComponent<BoxCollider2D>().size = new Vector2(80, 60);    // clear of the Skip button below Icon_6
 		}
 	}
 

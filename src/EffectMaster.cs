@@ -15,7 +15,7 @@ public class EffectMaster : Module
 	private Vector2		_from_pos;		// View座標
 	private float		_time;
 	private float		_elapsed_time;
-	private bool		_playing;
+	protected bool		_playing;
 
 	public void BecomeBubble(Transform target, Transform from, int count, float time) {
 		_target			= target;
