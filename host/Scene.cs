@@ -103,7 +103,10 @@ public static class Scene
 		b._clip_bgm_1 = (AudioClip)Resources.Load("bgm/bgm_1");
 		b._clip_sleep = (AudioClip)Resources.Load("bgm/sleep");
 
-		Cam(Make("Camera_Background", null, 0, 0, 100));
+		// the home background (spring and summer); the code sets it only for the opening, autumn and winter
+		GameObject camera_bg = Make("Camera_Background", null, 0, 0, 100);
+		Cam(camera_bg);
+		camera_bg.GetComponent<Camera>().backgroundColor = PigManager.BG_COLOR[0];
 		GameObject camera_ui = Make("CameraUI", null);
 		Cam(camera_ui);
 		Make("view", camera_ui.transform, 0, 0, 10).AddComponent<SpriteRenderer>();
@@ -360,7 +363,7 @@ public static class Scene
 		GameObject optout = Make("optout", setting.transform, -120, -100);
 		optout.AddComponent<ExObject>();
 		Collider(optout.AddComponent<BoxCollider2D>(), "ITEM").size = new Vector2(100, 40);
-		SS(optout.transform, "status_button", "parts");
+		optout.AddComponent<SpriteRenderer>();     // a plain image: nothing animates it
 		for (int i = 0; i < 4; i++) SS(setting.transform, "setting_text", "parts", -180 + 120 * i, 100);
 	}
 
@@ -454,7 +457,7 @@ public static class Scene
 				string path = (string)PIG_PARTS[i, 0];
 				int cut = path.LastIndexOf('/');
 				Transform parent = (cut < 0) ? root : root.Find(path.Substring(0, cut));
-				Make(path.Substring(cut + 1), parent, (float)PIG_PARTS[i, 1] * scale, (float)PIG_PARTS[i, 2] * scale);
+				Make(path.Substring(cut + 1), parent, -(float)PIG_PARTS[i, 1] * scale, (float)PIG_PARTS[i, 2] * scale);    // the art faces left (Utils.TurnTo keeps LEFT unflipped): head on -x
 			}
 		}
 	}

@@ -311,7 +311,7 @@ public partial class LittlePig : Pig
         } else if (_stay_state == eSTAY.LOOKIN) {
             if (!_sprite.AnimationCheckPlay()) {
                 _play_count--;
-                if (_play_count <= 0 || (_enter_box == null && _climb_button == null)) {
+                if (_play_count <= 0 || (_enter_box == null && _climb_button == null && _pm._event != PigManager.eEVENT.LOOKIN)) {
                     _stay_state = eSTAY.LOOKIN_END;
                     SetLookinEndAnimation();
                 } else if (UnityEngine.Random.Range(0, 4) == 1) {

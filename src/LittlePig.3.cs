@@ -720,6 +720,39 @@ public partial class LittlePig : Pig
                 }
             }
         }
+        else if ((_pm._event == PigManager.eEVENT.STONE_CIRCLE && _parent_pig._stay_state == eSTAY.SITTING) ||
+                 (_pm._event == PigManager.eEVENT.LOOKIN && _parent_pig._sleep_state == eSLEEP.SLEEPING))
+        {
+            // イベント中は PlayArea がイベントの位置に置いた自分の位置へ向かい、着いたら座り込む・覗き込む
+            if (!IsAdequatePosition())
+            {
+                Vector2 pos = _play_area.GetPlayPos(no, true);
+                if (_force_target.purpose != Utils.ePURPOSE.PLAY_AREA || _force_target.pos != pos)
+                {
+                    _chase_pig = 11;
+                    _force_target.Set(pos, Utils.ePURPOSE.PLAY_AREA);
+                    _chk_collision_side = ChkShortestPath();
+                    _sub_state = Pig.eSUB_STATE.TRACKING_FORCE;
+                    if (_state == eSTATE.STAY && _stay_state == eSTAY.NORMAL)
+                    {
+                        _play_count = _play_count > 1 ? 1 : _play_count;
+                    }
+                }
+            }
+            else if (_state != eSTATE.TURN && !Tag(eSTAY.TAG_SITTING, _stay_state) && !Tag(eSTAY.TAG_LOOKIN, _stay_state) &&
+                     _adjust_sitting_face_dir == PigAnimation.eFACE_DIR.MAX)
+            {
+                _target = transform.localPosition;
+                if (_pm._event == PigManager.eEVENT.STONE_CIRCLE)
+                {
+                    StartSitting();
+                }
+                else
+                {
+                    StartLookin(_parent_pig);
+                }
+            }
+        }
         else if (_play_area.IsFitPlayArea(transform.localPosition) == false)
         {
             _chase_pig = 11;

@@ -1,0 +1,175 @@
+// Seasons, their visitors and the home-tab group events (issue 12). Seasons last thousands of ticks, so each test
+// starts from a save whose season and cycle are set close to the moment it looks at.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SeasonTests
+{
+	// a save whose opening is over, with every node of these characters mastered (the pig's, 0, include the four
+	// level-15 season nodes), in this season at this cycle, started again
+	static Play Season(Data.eSEASON season, int cycle, params int[] ids)
+	{
+		Play p = new Play();
+		p.Run("wait 5");
+		Data d = p.d;
+		d.SetOpening(Data.eOPENING.OFF);
+		foreach (int id in ids)
+			for (int lv = 0; lv < d.character[id].node.Length; lv++)
+				for (int n = 0; n < d.character[id].node[lv].data.Length; n++) d.Master(id, lv, n);
+		d.SetSeason(season);
+		d.season_cycle = cycle;
+		d.SetSeasonCycle();
+		d.Save();
+		return p.Restart();
+	}
+
+	static PigManager pm { get { return Play.Get<PigManager>("Character"); } }
+
+	static ExObject Visitor(string name)
+	{
+		return GameObject.Find("Character/Camera/View").transform.Find(name).GetComponent<ExObject>();
+	}
+
+	static bool OnScreen(ExObject o)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(o.transform.position);
+		return s.x >= 0 && s.x <= 720 && s.y >= 0 && s.y <= 1280;
+	}
+
+	[Fact]
+	public void PlayerSeesButterfliesAndFlowersInSpring()
+	{
+		using (Play p = Season(Data.eSEASON.SPRING, 5, 0, 2))
+		{
+			p.Run("wait 20", "look");
+			Assert.DoesNotContain("Butterfly_1 ", p.output.ToString());
+			p.Run("wait 100", "look");
+			p.Clean();
+			string seen = p.output.ToString();
+			Assert.Contains("bg=#FFFEA8", seen);     // the home background of spring
+			Assert.Contains("Flower_1 [Flower]", seen);
+			Assert.Contains("Butterfly_1 [Butterfly]", seen);
+			Assert.True(OnScreen(Visitor("Butterfly_1")));
+			Assert.Equal(Data.eSEASON.SPRING, p.d.season);
+			Assert.InRange(PlayerPrefs.GetInt("KEY_SEASON_CYCLE"), 100, 130);
+		}
+	}
+
+	[Fact]
+	public void SummerVisitorsComeInThroughHoles()
+	{
+		using (Play p = Season(Data.eSEASON.SUMMER, 90, 0, 3, 4, 6, 7))
+		{
+			ExObject chicken = Visitor("Chick_1"), duck = Visitor("Duck_1");
+			p.Run("wait 10");
+			Assert.False(chicken.running);
+			Assert.False(duck.running);
+			p.Run("wait 150");
+			p.Clean();
+			foreach (string name in new[] { "Chick_1", "Chick_2", "Duck_1", "Duck_2" })
+			{
+				ExObject o = Visitor(name);
+				Assert.True(o.running, name);
+				Assert.True(o.gameObject.activeSelf, name);
+				Assert.True(OnScreen(o), name);
+			}
+			// as many as were born, the chicken and ducks leading
+			Assert.Equal(p.d.born[2], Enumerable.Range(1, 6).Count(i => Visitor("Chick_" + i).running));
+			Assert.Equal(p.d.born[3], Enumerable.Range(1, 6).Count(i => Visitor("Duck_" + i).running));
+			foreach (Transform t in GameObject.Find("Character/Camera/View").transform)
+				if (t.name == "Hole") Assert.Equal(Hole.eHOLE_STATE.NONE, t.GetComponent<Hole>()._state);
+		}
+	}
+
+	[Fact]
+	public void SummerVisitorsLeaveAndTheNextMasteredSeasonBegins()
+	{
+		// only spring, summer and winter are mastered: after summer comes winter
+		Play p = new Play();
+		p.Run("wait 5");
+		p.d.SetOpening(Data.eOPENING.OFF);
+		foreach (int[] n in new[] { new[] { 0, 15, 0 }, new[] { 0, 15, 1 }, new[] { 0, 15, 3 }, new[] { 3, 0, 0 }, new[] { 3, 1, 0 }, new[] { 3, 3, 0 } })
+			p.d.Master(n[0], n[1], n[2]);
+		p.d.SetSeason(Data.eSEASON.SUMMER);
+		p.d.season_cycle = 4560;
+		p.d.SetSeasonCycle();
+		p.d.Save();
+		using (p = p.Restart())
+		{
+			ExObject chicken = Visitor("Chick_1");
+			p.Run("wait 10");
+			Assert.True(chicken.running);       // back at the start, mid-summer
+			p.Run("wait 100");
+			Assert.False(chicken.running);      // left through a hole at 4600
+			Assert.False(chicken.gameObject.activeSelf);
+			Assert.Equal(Data.eSEASON.SUMMER, p.d.season);
+			p.Run("wait 350");
+			p.Clean();
+			Assert.Equal(Data.eSEASON.WINTER, p.d.season);
+			Assert.Equal((int)Data.eSEASON.WINTER, PlayerPrefs.GetInt("KEY_SEASON"));
+			Assert.InRange(p.d.season_cycle, 1, 60);
+			Assert.Contains("\"Welcome winter!\\n+", LookNow(p));
+			Assert.Null(GameObject.Find("Camera_Snow"));
+			p.Run("wait 100");
+			Assert.NotNull(GameObject.Find("Camera_Snow"));        // snow falls from 100
+		}
+	}
+
+	static string LookNow(Play p)
+	{
+		int before = p.output.ToString().Length;
+		p.Run("look");
+		return p.output.ToString().Substring(before);
+	}
+
+	[Fact]
+	public void RestartMidAutumnBringsItsVisitorsBack()
+	{
+		Play p = Season(Data.eSEASON.AUTUMN, 1000, 0, 5, 9);
+		p.Run("wait 50");
+		Assert.True(Visitor("Rabbit_1").running);
+		int cycle = PlayerPrefs.GetInt("KEY_SEASON_CYCLE");
+		using (p = p.Restart())
+		{
+			Assert.False(Visitor("Rabbit_1").running);
+			p.Run("wait 5");
+			p.Clean();
+			Assert.Equal(Data.eSEASON.AUTUMN, p.d.season);
+			Assert.InRange(p.d.season_cycle, cycle, cycle + 5);
+			foreach (string name in new[] { "Rabbit_1", "Bambi_1" })
+			{
+				Assert.True(Visitor(name).running, name);
+				Assert.True(OnScreen(Visitor(name)), name);
+			}
+			Assert.Equal(PigManager.BG_COLOR[(int)Data.eSEASON.AUTUMN], Play.Get<Camera>("Camera_Background").backgroundColor);
+		}
+	}
+
+	[Fact]
+	public void StoneCircleGathersThePigletsAndHoldsTheSeason()
+	{
+		using (Play p = Season(Data.eSEASON.SPRING, 400, 0, 1))
+		{
+			ParentPig sow = Play.Get<ParentPig>("ParentPig");
+			PlayArea area = Play.Get<PlayArea>("PlayArea");
+			p.Run("wait 10");
+			pm._event_run_state = true;         // as a season's turn sets it, one time in four
+			p.Run("wait 5");
+			Assert.Equal(PigManager.eEVENT.STONE_CIRCLE, pm._event);
+			int cycle = p.d.season_cycle;
+			// the piglets head for their places in the circle once the sow sits
+			for (int t = 0; t < 300 && sow._stay_state != ExObject.eSTAY.SITTING; t++) p.Run("wait 10");
+			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
+			p.Run("wait 2");
+			foreach (LittlePig lp in sow._little_pig.Cast<LittlePig>().Where(lp => lp.running && lp._state != ExObject.eSTATE.SLEEP))
+				Assert.True(lp.IsAdequatePosition() || (lp._force_target.purpose == Utils.ePURPOSE.PLAY_AREA && lp._force_target.pos == area.GetPlayPos(lp.no, true)), "piglet " + lp.no);
+			Assert.Equal(cycle, p.d.season_cycle);      // the season waits while the event runs
+			// another tab and back ends the event; the season goes on
+			p.Run("tap Icon_2", "wait 20", "tap Icon_1", "wait 20");
+			p.Clean();
+			Assert.Equal(PigManager.eEVENT.NONE, pm._event);
+			Assert.True(p.d.season_cycle > cycle);
+		}
+	}
+}
