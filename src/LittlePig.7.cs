@@ -483,6 +483,11 @@ public partial class LittlePig : Pig
 		Utils.TurnTo(this._side, base.transform);
 		if (this._force_target.pos == this._parent_pig._boobs.GetBoobsCorrectPosition(this._feed_pos) && this.ChkTargetDeltaAngle(this._force_target.pos, 20f, -20f))
 		{
+			// 取っておいた乳首を放してから選び直す
+			if (this._parent_pig._boobs._pigs[(int)this._feed_pos] == this)
+			{
+				this._parent_pig._boobs.ReleaseBoobs(this._feed_pos);
+			}
 			this._feed_pos = this._parent_pig._boobs.GetNearBoobs(no, this.PartsWorldPos(Pig.ePARTS.NOSE), this._force_target.boobs);
 			this._force_target.Set(this._parent_pig._boobs.GetBoobsPosition(this._feed_pos, this), this._feed_pos);
 			this._target = this.GetBoobsTargetFitNose();
@@ -955,7 +960,7 @@ public partial class LittlePig : Pig
 
 	public virtual void Callover(GenericTarget gt, Utils.ePURPOSE purpose)
 	{
-		if (!this._climb)
+		if (!this._climb && this._pm._event != PigManager.eEVENT.STONE_CIRCLE)
 		{
 			if (this._parent_pig._state != ExObject.eSTATE.FEED)
 			{

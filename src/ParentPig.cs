@@ -850,13 +850,21 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 	override protected bool IsPossibleToSitting(PigAnimation.eFACE_DIR now) {
 		if (d.IsMaster(0, 10, 0)) {
 			if (d.stomach[0] > 30) {
-				if (_is_first_sitting || UnityEngine.Random.Range(0, 8) == 0) {
+				if (_is_first_sitting || _pm._event == PigManager.eEVENT.STONE_CIRCLE || UnityEngine.Random.Range(0, 8) == 0) {
 					_is_first_sitting = false;
 					return true;
 				}
 			}
 		}
 		return false;
+	}
+
+	//! 石の輪のあいだは座り続ける.
+	override protected bool IsNeedStop() {
+		if (_pm._event == PigManager.eEVENT.STONE_CIRCLE && _stay_state == eSTAY.SITTING) {
+			return false;
+		}
+		return _play_count <= 0;
 	}
 
 	//! 進路障害物に当たって止まった時の外組みを許可するかを検索.

@@ -172,4 +172,57 @@ public class SeasonTests
 			Assert.True(p.d.season_cycle > cycle);
 		}
 	}
+
+	// a piglet that has reached its place and sat down there
+	static void Seat(LittlePig lp, Vector2 pos)
+	{
+		lp.transform.localPosition = new Vector3(pos.x, pos.y, lp.transform.localPosition.z);
+		lp._state = ExObject.eSTATE.STAY;
+		lp._stay_state = ExObject.eSTAY.SITTING;
+		lp._play_count = 100;
+	}
+
+	[Fact]
+	public void StoneCircleCountsTheSeatedPigletsWatchesAndEnds()
+	{
+		using (Play p = Season(Data.eSEASON.SPRING, 400, 0, 1))
+		{
+			ParentPig sow = Play.Get<ParentPig>("ParentPig");
+			PlayArea area = Play.Get<PlayArea>("PlayArea");
+			p.Run("wait 10");
+			pm._event_run_state = true;
+			for (int t = 0; t < 80 && sow._stay_state != ExObject.eSTAY.SITTING; t++) p.Run("wait 10");
+			// the sow sits down for the circle and stays seated while the piglets gather
+			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
+			p.Run("wait 400");
+			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
+			Assert.Equal(PigManager.eEVENT_STATE.START, pm._event_state);
+			int cycle = p.d.season_cycle;
+			// seven seated piglets are not enough; the eighth starts the watching
+			LittlePig[] seated = sow._little_pig.Cast<LittlePig>().Take(8).ToArray();
+			foreach (LittlePig lp in seated.Take(7)) Seat(lp, area.GetPlayPos(lp.no, true));
+			p.Run("wait 1");
+			Assert.Equal(PigManager.eEVENT_STATE.START, pm._event_state);
+			foreach (LittlePig lp in seated) Seat(lp, area.GetPlayPos(lp.no, true));
+			p.Run("wait 1");
+			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
+			p.Run("wait 450");
+			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
+			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
+			Assert.Equal(cycle, p.d.season_cycle);      // the season waits while the event runs
+			// the seated sow does not call the piglets to her during the circle
+			Assert.DoesNotContain(sow._little_pig.Cast<LittlePig>(), lp => lp._force_target.purpose == Utils.ePURPOSE.PARENT);
+			// after 500 ticks the event ends and ClearEvent lets the seated piglets get up soon
+			for (int t = 0; t < 60 && pm._event != PigManager.eEVENT.NONE; t++) p.Run("wait 1");
+			Assert.Equal(PigManager.eEVENT.NONE, pm._event);
+			Assert.Equal(PigManager.eEVENT_STATE.NONE, pm._event_state);
+			foreach (LittlePig lp in seated.Where(lp => lp._stay_state == ExObject.eSTAY.SITTING))
+				Assert.True(lp._play_count <= 1, "piglet " + lp.no);
+			// the sow gets up and the season goes on
+			p.Run("wait 100");
+			p.Clean();
+			Assert.NotEqual(ExObject.eSTAY.SITTING, sow._stay_state);
+			Assert.True(p.d.season_cycle > cycle);
+		}
+	}
 }
