@@ -150,6 +150,14 @@ namespace UnityEngine
 				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 		}
 
+		// a point turned by this rotation, and the rotation that turns it back
+		internal Vector3 Rotate(Vector3 v)
+		{
+			Quaternion r = this * new Quaternion(v.x, v.y, v.z, 0) * inverse;
+			return new Vector3(r.x, r.y, r.z);
+		}
+		internal Quaternion inverse { get { return new Quaternion(-x, -y, -z, w); } }
+
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics as the scripts use it: Box and Circle colliders (no rotation), Rigidbody2D,
+// Stand-in for Unity's 2D physics as the scripts use it: Box (turned with its object) and Circle colliders, Rigidbody2D,
 // Physics2D.Raycast/RaycastAll, trigger messages, and the layer table (LayerMask).
 using System;
 using System.Collections.Generic;
@@ -54,31 +54,55 @@ namespace UnityEngine
 		public Vector2 size = new Vector2(1, 1);
 
 		internal override bool Empty { get { return size.x == 0 || size.y == 0; } }
-		internal override Vector2 Half { get { Vector2 s = Scale; return new Vector2(Math.Abs(size.x) * s.x / 2, Math.Abs(size.y) * s.y / 2); } }
+
+		// the world half axes of the box, turned and scaled with its object and those above it
+		internal void Axes(out Vector2 a, out Vector2 b)
+		{
+			Vector2 c = Center;
+			a = (Vector2)transform.TransformPoint(offset + new Vector2(size.x / 2, 0)) - c;
+			b = (Vector2)transform.TransformPoint(offset + new Vector2(0, size.y / 2)) - c;
+		}
+
+		// the box that holds it, along x and y
+		internal override Vector2 Half
+		{
+			get { Vector2 a, b; Axes(out a, out b); return new Vector2(Math.Abs(a.x) + Math.Abs(b.x), Math.Abs(a.y) + Math.Abs(b.y)); }
+		}
+
+		// a world point in half-axis units: inside while both are within -1..1
+		Vector2 Local(Vector2 p, Vector2 a, Vector2 b)
+		{
+			float det = a.x * b.y - a.y * b.x;
+			return new Vector2((p.x * b.y - p.y * b.x) / det, (a.x * p.y - a.y * p.x) / det);
+		}
 
 		internal override bool Contains(Vector2 p)
 		{
-			Vector2 c = Center, h = Half;
-			return Math.Abs(p.x - c.x) <= h.x && Math.Abs(p.y - c.y) <= h.y;
+			Vector2 a, b;
+			Axes(out a, out b);
+			Vector2 l = Local(p - Center, a, b);
+			return Math.Abs(l.x) <= 1 && Math.Abs(l.y) <= 1;
 		}
 
 		internal override float Enter(Vector2 o, Vector2 d, float max)
 		{
 			if (Contains(o)) return 0;
-			Vector2 c = Center, h = Half;
+			Vector2 a, b;
+			Axes(out a, out b);
+			Vector2 lo = Local(o - Center, a, b), ld = Local(d, a, b);
 			float t0 = 0, t1 = max;
-			float[] oo = { o.x - c.x, o.y - c.y }, dd = { d.x, d.y }, hh = { h.x, h.y };
+			float[] oo = { lo.x, lo.y }, dd = { ld.x, ld.y };
 			for (int i = 0; i < 2; i++)
 			{
 				if (Math.Abs(dd[i]) < 1e-9f)
 				{
-					if (Math.Abs(oo[i]) > hh[i]) return -1;
+					if (Math.Abs(oo[i]) > 1) return -1;
 					continue;
 				}
-				float a = (-hh[i] - oo[i]) / dd[i], b = (hh[i] - oo[i]) / dd[i];
-				if (a > b) { float x = a; a = b; b = x; }
-				t0 = Math.Max(t0, a);
-				t1 = Math.Min(t1, b);
+				float ta = (-1 - oo[i]) / dd[i], tb = (1 - oo[i]) / dd[i];
+				if (ta > tb) { float x = ta; ta = tb; tb = x; }
+				t0 = Math.Max(t0, ta);
+				t1 = Math.Min(t1, tb);
 				if (t0 > t1) return -1;
 			}
 			return t0;
@@ -164,10 +188,11 @@ namespace UnityEngine
 
 		internal static bool Overlap(Collider2D a, Collider2D b) { return Overlap(new Shape(a), new Shape(b)); }
 
-		// a collider's world shape: centre, half size, and radius if a circle
+		// a collider's world shape: centre, the half size of the box that holds it, radius if a circle, and a box's
+		// half axes (turned with its object)
 		struct Shape
 		{
-			internal Vector2 c, h;
+			internal Vector2 c, h, u, v;
 			internal float r;
 
 			internal Shape(Collider2D col)
@@ -175,6 +200,8 @@ namespace UnityEngine
 				c = col.Center;
 				h = col.Half;
 				r = (col is CircleCollider2D) ? h.x : -1;
+				u = v = Vector2.zero;
+				if (col is BoxCollider2D) ((BoxCollider2D)col).Axes(out u, out v);
 			}
 		}
 
@@ -188,12 +215,27 @@ namespace UnityEngine
 			if (a.r >= 0 || b.r >= 0)
 			{
 				Shape circle = (a.r >= 0) ? a : b, box = (a.r >= 0) ? b : a;
-				float nx = Math.Max(box.c.x - box.h.x, Math.Min(circle.c.x, box.c.x + box.h.x)) - circle.c.x;
-				float ny = Math.Max(box.c.y - box.h.y, Math.Min(circle.c.y, box.c.y + box.h.y)) - circle.c.y;
+				// the nearest point of the box to the circle's centre, along the box's own (square) axes
+				Vector2 p = circle.c - box.c, n = box.c;
+				foreach (Vector2 e in new[] { box.u, box.v })
+				{
+					float len2 = e.x * e.x + e.y * e.y;
+					n += e * Math.Max(-1, Math.Min(1, (p.x * e.x + p.y * e.y) / len2));
+				}
+				float nx = n.x - circle.c.x, ny = n.y - circle.c.y;
 				return nx * nx + ny * ny < circle.r * circle.r;
 			}
-			return Math.Abs(a.c.x - b.c.x) < a.h.x + b.h.x && Math.Abs(a.c.y - b.c.y) < a.h.y + b.h.y;
+			// separating axes: the normals of both boxes' sides
+			foreach (Vector2 e in new[] { a.u, a.v, b.u, b.v })
+			{
+				Vector2 n = new Vector2(-e.y, e.x);
+				float reach = Reach(a, n) + Reach(b, n), gap = Math.Abs((a.c.x - b.c.x) * n.x + (a.c.y - b.c.y) * n.y);
+				if (gap >= reach) return false;
+			}
+			return true;
 		}
+
+		static float Reach(Shape s, Vector2 n) { return Math.Abs(s.u.x * n.x + s.u.y * n.y) + Math.Abs(s.v.x * n.x + s.v.y * n.y); }
 
 		// after FixedUpdate: Enter/Stay/Exit to the scripts on each collider's object, for the pairs where one is a
 		// trigger and one has a Rigidbody2D on its object or above

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Transform: the hierarchy, local and world position and scale, rotation.
-// World position = parent's world position + parent's lossy scale * local position; rotation is kept
-// but does not enter the hierarchy (the game is 2D and only the butterflies turn).
+// World position: each level scales, turns (localEulerAngles, as the sow's colliders and teats do) and moves
+// the point; lossyScale ignores rotation.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -27,8 +27,15 @@ namespace UnityEngine
 
 		internal Vector3 lossyScale { get { return (_parent == null) ? _local_scale : Vector3.Scale(_parent.lossyScale, _local_scale); } }
 
-		static Vector3 TransformPointOf(Transform t, Vector3 p) { return (t == null) ? p : t.position + Vector3.Scale(t.lossyScale, p); }
-		static Vector3 InversePointOf(Transform t, Vector3 p) { return (t == null) ? p : Vector3.Unscale(p - t.position, t.lossyScale); }
+		// each level scales, turns, then moves the point, as Unity's local-to-world matrix does
+		static Vector3 TransformPointOf(Transform t, Vector3 p)
+		{
+			return (t == null) ? p : TransformPointOf(t._parent, t._local_position + t._local_rotation.Rotate(Vector3.Scale(t._local_scale, p)));
+		}
+		static Vector3 InversePointOf(Transform t, Vector3 p)
+		{
+			return (t == null) ? p : Vector3.Unscale(t._local_rotation.inverse.Rotate(InversePointOf(t._parent, p) - t._local_position), t._local_scale);
+		}
 
 		public Vector3 TransformPoint(Vector3 p) { return TransformPointOf(this, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return InversePointOf(this, p); }
