@@ -233,17 +233,31 @@ public class Host
 		return s;
 	}
 
-	// a root that has played an animation is shown unless its "root" part (if any) is hidden, or all its parts are
+	// a root that has played an animation is shown unless its "root" part (if any) is hidden, or all its parts are;
+	// a root put under one of its parts (a button's text) is drawn on its own, so its objects are not counted
 	static bool Visible(Script_SpriteStudio_Root ss)
 	{
 		int root = ss.IDGetParts("root");
 		if (root >= 0) return !ss.Hidden(root);
-		int n = Count(ss.transform);
-		for (int i = 0; i < n; i++)
+		int id = 0, own = 0;
+		return Shown(ss, ss.transform, ref id, ref own) || own == 0;
+	}
+
+	// ids follow the stand-in's depth-first order of all the objects below the root
+	static bool Shown(Script_SpriteStudio_Root ss, Transform t, ref int id, ref int own)
+	{
+		foreach (Transform c in t)
 		{
-			if (!ss.Hidden(i)) return true;
+			if (c.GetComponent<Script_SpriteStudio_Root>() != null)
+			{
+				id += 1 + Count(c);
+				continue;
+			}
+			own++;
+			if (!ss.Hidden(id++)) return true;
+			if (Shown(ss, c, ref id, ref own)) return true;
 		}
-		return n == 0;
+		return false;
 	}
 
 	static int Count(Transform t)
