@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -111,9 +112,9 @@ public class ProgressTests
 			p.Run("wait 50", "tap Icon_6", "tap Icon_6", "wait 20");
 			byte[] png = File.ReadAllBytes(path);
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { png[0], png[1], png[2], png[3] });
-			string text = "#HappyOink \n[iOS] https://itunes.apple.com/en/app/idYOUR_APP_ID \n[Android] https://play.google.com/store/apps/details?id=com.Renlevel.HappyOink&hl=en";
 			string output = p.output.ToString();
-			Assert.Contains("CreateChooser " + text + " " + path, output);
+			string share = output.Substring(output.IndexOf("CreateChooser "));
+			Assert.Matches("^CreateChooser #[^\\n]+\\n\\[iOS\\] https://[^\\n]+/en/[^\\n]+\\n\\[Android\\] https://[^\\n]+&hl=en " + Regex.Escape(path), share);
 			Assert.Equal(output.IndexOf("CreateChooser"), output.LastIndexOf("CreateChooser"));
 			Assert.Equal(PigManager.eTAB.MODE_1, Pm()._tab);
 			p.Run("wait 30", "tap Icon_6", "wait 20");

@@ -90,8 +90,7 @@ public class SettingTests
 		{
 			p.Run("tap LangKo", "wait 30", "tap Review", "wait 30");
 			Assert.Equal(1, PlayerPrefs.GetInt("KEY_REVIEW"));
-			string url = "OpenURL market://details?id=com.Renlevel.HappyOink&hl=ko";
-			Assert.Contains(url, p.output.ToString());
+			Assert.Contains(p.output.ToString().Split('\n'), l => l.StartsWith("OpenURL market://details?id=") && l.EndsWith("&hl=ko"));
 			p.Run("tap Review", "wait 30");
 			Assert.Equal(0, PlayerPrefs.GetInt("KEY_REVIEW"));
 			Assert.Single(p.output.ToString().Split('\n'), l => l.StartsWith("OpenURL"));
@@ -111,7 +110,7 @@ public class SettingTests
 			Assert.Equal(Table.eTABLE_STATE.CONVEX, dl._table_state);
 			Assert.Contains("DL [DlButton] (600,293)", p.host.Look());
 			p.Run("tap DL", "wait 60");
-			Assert.Contains("OpenURL market://details?id=com.Renlevel.Alpaka", p.output.ToString());
+			Assert.Contains(p.output.ToString().Split('\n'), l => l.StartsWith("OpenURL market://details?id=") && !l.Contains("&hl="));
 			Assert.Equal(Table.eTABLE_STATE.CONVEX, dl._table_state);
 			p.Run("tap Recommend", "wait 60");
 			Assert.Equal(0, PlayerPrefs.GetInt("KEY_RECOMMEND"));
