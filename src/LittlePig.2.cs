@@ -601,8 +601,9 @@ public partial class LittlePig : Pig
     /////////////////////////
     void OnRolling()
     {
-        // Rolls slide toward _target at _rolling_speed. A longer roll loops its middle clip until
-        // it arrives, then plays its end clip; a crouch lasts as long as a sibling rides on top.
+        // Rolls slide toward _target at _rolling_speed and end with their clips, arrived or not. A
+        // longer roll plays its middle clip once, then its end clip; a crouch lasts as long as a
+        // sibling rides on top.
         transform.localPosition = Vector2.MoveTowards(transform.localPosition, _target, _rolling_speed * Time.deltaTime);
 
         if (_sprite.AnimationCheckPlay()) {
@@ -618,19 +619,11 @@ public partial class LittlePig : Pig
                 SetRollingLongerAnimation(_rolling_creep_side);
             }
         } else if (_rolling_state == eROLLING_STATE.ROLLING_LONGER) {
-            if (Vector2.Distance(transform.localPosition, _target) > 1.0f) {
-                if (turn) {
-                    SetRollingTurnLongerAnimation(_rolling_dir[0], _rolling_dir[1], _rolling_dir[2], Mathf.Abs(_rolling_long_turn_speed));
-                } else {
-                    SetRollingLongerAnimation(_rolling_creep_side);
-                }
+            _rolling_state = eROLLING_STATE.ROLLING_LONGER_END;
+            if (turn) {
+                SetRollingTurnLongerEndAnimation(_rolling_dir[0], _rolling_dir[1], _rolling_dir[2], _rolling_long_turn_speed);
             } else {
-                _rolling_state = eROLLING_STATE.ROLLING_LONGER_END;
-                if (turn) {
-                    SetRollingTurnLongerEndAnimation(_rolling_dir[0], _rolling_dir[1], _rolling_dir[2], _rolling_long_turn_speed);
-                } else {
-                    SetRollingLongerEndAnimation(_rolling_to, _rolling_creep_side);
-                }
+                SetRollingLongerEndAnimation(_rolling_to, _rolling_creep_side);
             }
         } else if (_rolling_state == eROLLING_STATE.CLOUCHY_START) {
             if (_geton_obj != null) {

@@ -124,9 +124,7 @@ public class PigTests
 		return p;
 	}
 
-	const string WALL_CLOCK = "Boobs.GetNearBoobs orders the teats by DateTime.Now.Minute % 3: in one minute of three a piglet stays ROLLING with _feed_state GOTO_BOOBS and nursing stalls at 9 of 10 teats (open fault)";
-
-	[Fact(Skip = WALL_CLOCK)]
+	[Fact]
 	public void HungryPigletsNurseUntilTheMilkIsGone()
 	{
 		using (Play p = Nursed())
@@ -143,7 +141,7 @@ public class PigTests
 		}
 	}
 
-	[Fact(Skip = WALL_CLOCK)]
+	[Fact]
 	public void ASwipeAcrossAFeedingPigletPushesItOncePerHalfSecond()
 	{
 		using (Play p = Nursed())
