@@ -217,6 +217,9 @@ public class PlayArea : Module
 		float width = 180f;
 		float height = 180f;
 
+		// スケール調整（イベントの位置は下で親豚の向きに合わせて反転する）
+		transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z); 
+
 		if (_pm._event == PigManager.eEVENT.NONE)
 		{
 			// 遊び中
@@ -387,9 +390,6 @@ public class PlayArea : Module
 			_pos_sub[8].position = Utils.InverseToWorldPosition(new Vector2(AreaLimit._screen_center.x - 75, limit_y - 39));
 			_pos_sub[9].position = Utils.InverseToWorldPosition(new Vector2(AreaLimit._screen_center.x + 85, limit_y - 30));
 		}
-		
-		// スケール調整
-		transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z); 
 	}
 
 	/// <summary>

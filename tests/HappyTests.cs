@@ -58,9 +58,9 @@ public class HappyTests
 		{
 			p.Run("wait 50");
 			Vector2 c = p.host.Centre("ParentPig");
-			// 11 samples 32 pixels (24 View units) apart: the press and 10 moves, all over the sow
-			p.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {1} 10", c.x - 60, c.y, c.x + 60));
-			Assert.Equal(3, p.d.happy_point);
+			// 6 samples 20 pixels (15 View units) apart down the sow: the press and 5 moves, all over her
+			p.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {2} 5", c.x, c.y + 50, c.y - 50));
+			Assert.Equal(2, p.d.happy_point);
 			p.Clean();
 		}
 	}
