@@ -411,12 +411,13 @@ public static class Scene
 		GameObject boobs = Make("boobs", sow.transform, 0, 30);
 		boobs.AddComponent<Boobs>();
 		for (int i = 0; i < (int)Boobs.ePOS.MAX; i++) SS(boobs.transform, "boob_" + (i + 1), "parts", -50 + 20 * (i % 5), -10 * (i / 5));
+		// PigCollider places, turns and scales the collider per pose (x about 0.6-1.0, y 1.2-1.9), so the box is a
+		// square about the pivot; at 60 the sitting sow leaves the stone circle places and the peek-in row clear
 		GameObject col = Make("collider", sow.transform);
-		Collider(col.AddComponent<BoxCollider2D>(), "PARENT", true).size = new Vector2(200, 110);
-		col.GetComponent<BoxCollider2D>().offset = new Vector2(0, 60);
+		Collider(col.AddComponent<BoxCollider2D>(), "PARENT", true).size = new Vector2(60, 60);
 		col.AddComponent<PigCollider>();
-		GameObject core = Make("core", col.transform, 0, 60);
-		Collider(core.AddComponent<BoxCollider2D>(), "PARENT_CORE", true).size = new Vector2(140, 70);
+		GameObject core = Make("core", col.transform);
+		Collider(core.AddComponent<BoxCollider2D>(), "PARENT_CORE", true).size = new Vector2(42, 38);
 		float[,] ob = { { -70, 35 }, { 70, 35 }, { -70, -35 }, { 70, -35 } };
 		for (int i = 0; i < 4; i++)
 			Collider(Make("obstacle_" + (i + 1), core.transform, ob[i, 0], ob[i, 1]).AddComponent<BoxCollider2D>(), "PARENT_CORE", true)

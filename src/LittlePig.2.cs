@@ -427,6 +427,11 @@ public partial class LittlePig : Pig
             OnTurnSetFaceDir();
             SetPartsHideDefault();
             _target = transform.localPosition;
+            if (_adjust_feed_pose) {
+                // 乳首に合わせて向きを変えたら、そのまま吸い付く
+                StartFeed();
+                return;
+            }
             SetNextBehavior();
         }
     }

@@ -173,50 +173,38 @@ public class SeasonTests
 		}
 	}
 
-	// a piglet that has reached its place and sat down there
-	static void Seat(LittlePig lp, Vector2 pos)
-	{
-		lp.transform.localPosition = new Vector3(pos.x, pos.y, lp.transform.localPosition.z);
-		lp._state = ExObject.eSTATE.STAY;
-		lp._stay_state = ExObject.eSTAY.SITTING;
-		lp._play_count = 100;
-	}
-
 	[Fact]
-	public void StoneCircleCountsTheSeatedPigletsWatchesAndEnds()
+	public void StoneCircleGathersThePigletsByThemselvesWatchesAndEnds()
 	{
-		using (Play p = Season(Data.eSEASON.SPRING, 400, 0, 1))
+		using (Play p = Season(Data.eSEASON.SPRING, 400, 0, 1).Restart("--seed", "4"))
 		{
 			ParentPig sow = Play.Get<ParentPig>("ParentPig");
 			PlayArea area = Play.Get<PlayArea>("PlayArea");
 			p.Run("wait 10");
-			pm._event_run_state = true;
-			for (int t = 0; t < 80 && sow._stay_state != ExObject.eSTAY.SITTING; t++) p.Run("wait 10");
-			// the sow sits down for the circle and stays seated while the piglets gather
+			pm._event_run_state = true;         // as a season's turn sets it, one time in four
+			for (int t = 0; t < 40 && sow._stay_state != ExObject.eSTAY.SITTING; t++) p.Run("wait 10");
+			Assert.Equal(PigManager.eEVENT.STONE_CIRCLE, pm._event);
 			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
-			p.Run("wait 400");
-			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
-			Assert.Equal(PigManager.eEVENT_STATE.START, pm._event_state);
+			// the sow faces right: the circle is turned with her
+			p.Run("wait 5");
+			Assert.Equal(ExObject.eSIDE.RIGHT, sow._side);
+			Assert.True(area.transform.localScale.x < 0);
 			int cycle = p.d.season_cycle;
-			// seven seated piglets are not enough; the eighth starts the watching
-			LittlePig[] seated = sow._little_pig.Cast<LittlePig>().Take(8).ToArray();
-			foreach (LittlePig lp in seated.Take(7)) Seat(lp, area.GetPlayPos(lp.no, true));
-			p.Run("wait 1");
-			Assert.Equal(PigManager.eEVENT_STATE.START, pm._event_state);
-			foreach (LittlePig lp in seated) Seat(lp, area.GetPlayPos(lp.no, true));
-			p.Run("wait 1");
+			// the piglets walk to their places and sit down; with the eighth seated the watching begins
+			for (int t = 0; t < 150 && pm._event_state == PigManager.eEVENT_STATE.START; t++) p.Run("wait 10");
 			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
-			p.Run("wait 450");
-			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
-			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
+			Assert.True(sow._little_pig.Cast<LittlePig>().Count(lp => lp.IsAdequatePosition() && lp._stay_state == ExObject.eSTAY.SITTING) > 7);
 			Assert.Equal(cycle, p.d.season_cycle);      // the season waits while the event runs
 			// the seated sow does not call the piglets to her during the circle
 			Assert.DoesNotContain(sow._little_pig.Cast<LittlePig>(), lp => lp._force_target.purpose == Utils.ePURPOSE.PARENT);
+			p.Run("wait 480");
+			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
+			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
 			// after 500 ticks the event ends and ClearEvent lets the seated piglets get up soon
-			for (int t = 0; t < 60 && pm._event != PigManager.eEVENT.NONE; t++) p.Run("wait 1");
+			for (int t = 0; t < 40 && pm._event != PigManager.eEVENT.NONE; t++) p.Run("wait 1");
 			Assert.Equal(PigManager.eEVENT.NONE, pm._event);
 			Assert.Equal(PigManager.eEVENT_STATE.NONE, pm._event_state);
-			foreach (LittlePig lp in seated.Where(lp => lp._stay_state == ExObject.eSTAY.SITTING))
+			foreach (LittlePig lp in sow._little_pig.Cast<LittlePig>().Where(lp => lp._stay_state == ExObject.eSTAY.SITTING))
 				Assert.True(lp._play_count <= 1, "piglet " + lp.no);
 			// the sow gets up and the season goes on
 			p.Run("wait 100");
