@@ -348,24 +348,33 @@ public partial class LittlePig : Pig
         }
     }
 
-    /////////////////////////
-    // WALK処理            //
-    /////////////////////////
-    protected override void OnWalk()
+    // 歩き・走り・ダッシュ共通: 一歩進む。乳首に着いて吸い始めたか、目的地に着いたら true
+    // (a teat or other forced target reached on foot is handled as in the dash)
+    bool MoveToTarget()
     {
         bool end;
-        // A teat or other forced target reached on foot is handled as in the dash.
         bool is_arrival = ArrivalForceTarget(out end);
         if (end) {
             _to_face_dir = PigAnimation.eFACE_DIR.MAX;
             SetPartsHideDefault();
             StartFeed();
-            return;
+            return true;
         }
 
         MoveTowards(_walk_speed * Time.deltaTime);
         if (is_arrival) {
             ArrivalTarget();
+            return true;
+        }
+        return false;
+    }
+
+    /////////////////////////
+    // WALK処理            //
+    /////////////////////////
+    protected override void OnWalk()
+    {
+        if (MoveToTarget()) {
             return;
         }
 
@@ -441,18 +450,7 @@ public partial class LittlePig : Pig
     /////////////////////////
     protected override void OnRun()
     {
-        bool end;
-        bool is_arrival = ArrivalForceTarget(out end);
-        if (end) {
-            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
-            SetPartsHideDefault();
-            StartFeed();
-            return;
-        }
-
-        MoveTowards(_walk_speed * Time.deltaTime);
-        if (is_arrival) {
-            ArrivalTarget();
+        if (MoveToTarget()) {
             return;
         }
 
@@ -494,18 +492,7 @@ public partial class LittlePig : Pig
             return;
         }
 
-        bool end;
-        bool is_arrival = ArrivalForceTarget(out end);
-        if (end) {
-            _to_face_dir = PigAnimation.eFACE_DIR.MAX;
-            SetPartsHideDefault();
-            StartFeed();
-            return;
-        }
-
-        MoveTowards(_walk_speed * Time.deltaTime);
-        if (is_arrival) {
-            ArrivalTarget();
+        if (MoveToTarget()) {
             return;
         }
 
