@@ -388,7 +388,7 @@ public partial class LittlePig : Pig
                 SetNextBehavior();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
-            if (_core_collision && _force_target.pos != Vector2.zero) {
+            if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
                 // 母豚にぶつかって進めない時は、道を選び直す
                 _backward = false;
                 SetNextBehavior();
@@ -460,7 +460,7 @@ public partial class LittlePig : Pig
                 SetNextBehavior();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
-            if (_core_collision && _force_target.pos != Vector2.zero) {
+            if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
                 // 母豚にぶつかって進めない時は、道を選び直す
                 _backward = false;
                 SetNextBehavior();
@@ -501,7 +501,7 @@ public partial class LittlePig : Pig
                 ArrivalTarget();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
-            if (_core_collision && _force_target.pos != Vector2.zero) {
+            if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
                 // 母豚にぶつかって進めない時は、道を選び直す
                 _backward = false;
                 SetNextBehavior();
