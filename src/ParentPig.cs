@@ -859,9 +859,10 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 		return false;
 	}
 
-	//! 石の輪のあいだは座り続ける.
+	//! 石の輪のあいだは座り続け、覗き込みのあいだは眠り続ける.
 	override protected bool IsNeedStop() {
-		if (_pm._event == PigManager.eEVENT.STONE_CIRCLE && _stay_state == eSTAY.SITTING) {
+		if ((_pm._event == PigManager.eEVENT.STONE_CIRCLE && _stay_state == eSTAY.SITTING) ||
+				(_pm._event == PigManager.eEVENT.LOOKIN && _sleep_state == eSLEEP.SLEEPING)) {
 			return false;
 		}
 		return _play_count <= 0;

@@ -213,4 +213,40 @@ public class SeasonTests
 			Assert.True(p.d.season_cycle > cycle);
 		}
 	}
+
+	[Fact]
+	public void LookinGathersThePigletsWhileTheSowSleepsAndEnds()
+	{
+		Play p = Season(Data.eSEASON.SPRING, 400, 0, 1);
+		PlayerPrefs.SetInt("KEY_SLEEPINESS", 0);       // the sow is sleepy: she lies down soon
+		PlayerPrefs.Save();
+		using (p = p.Restart("--seed", "4"))
+		{
+			ParentPig sow = Play.Get<ParentPig>("ParentPig");
+			for (int t = 0; t < 300 && sow._sleep_state != Pig.eSLEEP.SLEEPING; t++) p.Run("wait 10");
+			Assert.Equal(ExObject.eDIR.HORIZONTAL, sow._direction);
+			// a season's turn lets an event start; of the spring's, only the peek fits a sleeping sow
+			for (int t = 0; t < 300 && pm._event != PigManager.eEVENT.LOOKIN; t++)
+			{
+				pm._event_run_state = true;
+				p.Run("wait 1");
+			}
+			Assert.Equal(PigManager.eEVENT.LOOKIN, pm._event);
+			// the piglets go to their places by her and peek; with the sixth the watching begins
+			for (int t = 0; t < 300 && pm._event_state != PigManager.eEVENT_STATE.NORMAL; t++) p.Run("wait 10");
+			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
+			Assert.True(sow._little_pig.Cast<LittlePig>().Count(lp => lp.IsAdequatePosition() && lp._stay_state == ExObject.eSTAY.LOOKIN) > 5);
+			Assert.Equal(Pig.eSLEEP.SLEEPING, sow._sleep_state);       // she sleeps on while they look in
+			p.Run("wait 590");
+			Assert.Equal(PigManager.eEVENT.LOOKIN, pm._event);
+			Assert.Equal(Pig.eSLEEP.SLEEPING, sow._sleep_state);
+			// after 600 ticks the event ends, the piglets stop peeking and the sow wakes up
+			p.Run("wait 20");
+			Assert.Equal(PigManager.eEVENT.NONE, pm._event);
+			p.Run("wait 200");
+			p.Clean();
+			Assert.DoesNotContain(sow._little_pig.Cast<LittlePig>(), lp => lp._stay_state == ExObject.eSTAY.LOOKIN);
+			Assert.NotEqual(Pig.eSLEEP.SLEEPING, sow._sleep_state);
+		}
+	}
 }
