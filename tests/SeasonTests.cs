@@ -79,6 +79,9 @@ public class SeasonTests
 			Assert.Equal(p.d.born[3], Enumerable.Range(1, 6).Count(i => Visitor("Duck_" + i).running));
 			foreach (Transform t in GameObject.Find("Character/Camera/View").transform)
 				if (t.name == "Hole") Assert.Equal(Hole.eHOLE_STATE.NONE, t.GetComponent<Hole>()._state);
+			// their food level is mastered: in play they get hungry
+			Assert.True(p.d.stomach[(int)Data.eSON.CHICK] < Data.STOMACH_FULL);
+			Assert.True(p.d.stomach[(int)Data.eSON.DUCK] < Data.STOMACH_FULL);
 		}
 	}
 
