@@ -369,6 +369,17 @@ public partial class LittlePig : Pig
         return false;
     }
 
+    // 母豚にぶつかって進めない時は、道を選び直す。選び直したら true
+    bool ChooseWayAgain()
+    {
+        if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
+            _backward = false;
+            SetNextBehavior();
+            return true;
+        }
+        return false;
+    }
+
     /////////////////////////
     // WALK処理            //
     /////////////////////////
@@ -388,10 +399,7 @@ public partial class LittlePig : Pig
                 SetNextBehavior();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
-            if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
-                // 母豚にぶつかって進めない時は、道を選び直す
-                _backward = false;
-                SetNextBehavior();
+            if (ChooseWayAgain()) {
                 return;
             }
             if (_force_target.pos == Vector2.zero && IsPossibleToScratch(_face_dir) && UnityEngine.Random.Range(0, 20) == 3) {
@@ -460,10 +468,7 @@ public partial class LittlePig : Pig
                 SetNextBehavior();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
-            if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
-                // 母豚にぶつかって進めない時は、道を選び直す
-                _backward = false;
-                SetNextBehavior();
+            if (ChooseWayAgain()) {
                 return;
             }
             PigAnimation.eFACE_DIR next = SetRunNextFaceDir();
@@ -501,10 +506,7 @@ public partial class LittlePig : Pig
                 ArrivalTarget();
             }
         } else if (!_sprite.AnimationCheckPlay()) {
-            if ((_core_collision || _parent_collision) && _force_target.pos != Vector2.zero) {
-                // 母豚にぶつかって進めない時は、道を選び直す
-                _backward = false;
-                SetNextBehavior();
+            if (ChooseWayAgain()) {
                 return;
             }
             SetDashAnimation(_direction, _face_dir);
