@@ -218,12 +218,20 @@ public class Host
 		string rel = (t == top) ? "" : Relative(top, t) + ":";
 		Script_SpriteStudio_Root ss = t.GetComponent<Script_SpriteStudio_Root>();
 		if (ss != null && ss.enabled && ss.AnimationName != "" && Visible(ss))
-			shown.Add((rel == "" ? "ss:" : rel) + ss.AnimationName + "@" + ss.FrameNoNow + (ss.AnimationCheckPlay() ? "*" : ""));
+			shown.Add((rel == "" ? "ss:" : rel) + ss.AnimationName + "@" + ss.FrameNoNow + (ss.AnimationCheckPlay() ? "*" : "") + White(ss));
 		TextMesh tm = t.GetComponent<TextMesh>();
 		if (tm != null && tm.text != "") shown.Add(rel + "\"" + tm.text.Replace("\n", "\\n") + "\"");
 		SpriteRenderer sr = t.GetComponent<SpriteRenderer>();
 		if (sr != null && sr.enabled && sr.color.a > 0)
 			shown.Add(rel + "sprite" + (sr.sprite != null ? "=" + sr.sprite.name : "") + (sr.color.a < 1 ? string.Format(CultureInfo.InvariantCulture, " a={0:0.00}", sr.color.a) : ""));
+	}
+
+	// how far a colour blend has added white to a root (a fade out), from 0 to 1
+	static string White(Script_SpriteStudio_Root ss)
+	{
+		Library_SpriteStudio.Control.ColorBlendOverwrite cb = ss.DataGetColorBlendOverwrite();
+		if (cb._operation != Library_SpriteStudio.KindColorOperation.ADD || cb._color.r <= 0) return "";
+		return string.Format(CultureInfo.InvariantCulture, "+white{0:0.00}", cb._color.r);
 	}
 
 	static string Relative(Transform top, Transform t)

@@ -463,6 +463,24 @@ public partial class LittlePig : Pig
 	}
 
 	/// <summary>
+	/// The opening title: the piglet is shown, even if unborn, and sucks at its teat of the sow lying
+	/// as ParentPig.OpeningFeed lays her out, facing as the teat's feed motion wants and with its nose
+	/// on the teat, until its letter has shown (EndTitle).
+	/// </summary>
+	public void StartTitle(Boobs.ePOS pos)
+	{
+		this.Running();
+		this.InitState(false, false);
+		this._feed_pos = pos;
+		this._parent_pig._boobs.ReservedBoobs(pos, this);
+		Boobs.sFeedMotion motion = this._parent_pig._boobs.GetFeedMotion(this._direction, this._side, pos);
+		this.SetDirection(motion.dir, motion.side);
+		Utils.TurnTo(this._side, base.transform);
+		base.transform.localPosition += (UnityEngine.Vector3)(this._parent_pig._boobs.GetBoobsCorrectPosition(pos) - (UnityEngine.Vector2)this.PartsPos(Pig.ePARTS.NOSE));
+		this.StartFeed();
+	}
+
+	/// <summary>
 	/// The opening title letter this piglet carried has finished showing: the piglet fades out.
 	/// </summary>
 	public void EndTitle()

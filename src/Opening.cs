@@ -63,6 +63,7 @@ public class Opening : Module
 	private float		_title_time;
 	private bool		_title_ended;
 	private bool		_resumed;
+	private bool		_skipped;
 	private LittlePig[]	_title_pig;
 
 	public void Init(PigManager pm, Voice voice) {
@@ -91,7 +92,11 @@ public class Opening : Module
 		} else if (_step == eSTEP.TITLE) {
 			_elapsed_time += Time.deltaTime;
 			if (_elapsed_time >= _title_time) {
-				StartRestart(RESTART_LIMIT_TIME, RESTART_END_LIMIT_TIME);
+				if (_skipped) {
+					StartRestart(SKIP_LIMIT_TIME, SKIP_LIMIT_TIME);
+				} else {
+					StartRestart(RESTART_LIMIT_TIME, RESTART_END_LIMIT_TIME);
+				}
 			}
 		}
 
@@ -132,21 +137,19 @@ public class Opening : Module
 		_title_pig = new LittlePig[max];
 		for (int i = 0; i < max; i++) {
 			_title_pig[i] = (LittlePig)_parent_pig._little_pig[i];
-			AppearTitlePig(_title_pig[i]);
-			_title.StartTitle(i, TITLE_START_TIME + TITLE_INTERVAL * i, _title_pig[i]);
+			_title_pig[i].StartTitle((Boobs.ePOS)i);
+			_title.StartTitle(i, TitleTime(i), _title_pig[i]);
 		}
 		_title.StartShineSounds();
 
-		_title_time		= TITLE_START_TIME + TITLE_INTERVAL * (max - 1) + TITLE_VISIBLE_TIME;
+		_title_time		= TitleTime(max - 1) + TITLE_VISIBLE_TIME;
 		_elapsed_time	= 0f;
 		_step			= eSTEP.TITLE;
 	}
 
-	// 文字になる仔ブタを見せる(生まれていなくても、オープニングの間だけ)
-	private void AppearTitlePig(LittlePig pig) {
-		if (!pig.gameObject.activeSelf) {
-			pig.Running();
-		}
+	// i番目の文字が出るまで
+	private float TitleTime(int i) {
+		return TITLE_START_TIME + TITLE_INTERVAL * i;
 	}
 
 	// 文字が泡になって親ブタへ、親ブタは消えて生き返る
@@ -289,7 +292,7 @@ public class Opening : Module
 	public void Skipped() {
 		Log(_step);
 		if (_step == eSTEP.TITLE) {
-			StartRestart(SKIP_LIMIT_TIME, SKIP_LIMIT_TIME);
+			SkipTitle();
 		} else if (_step == eSTEP.RESTART) {
 			_parent_pig.OpeningRestartLimitSet(SKIP_LIMIT_TIME, SKIP_LIMIT_TIME);
 		} else if (_step == eSTEP.OPENING_VOICE || _step == eSTEP.HAPPY_POINT_VOICE || _step == eSTEP.ICON_VOICE) {
@@ -304,6 +307,18 @@ public class Opening : Module
 			_pm.m.FixIconSet();
 			AppearIcon();
 		}
+	}
+
+	// まだ出ていない文字をすぐ出して、出たところで泡にする(出る前に泡にすると、その文字は消えずに残る)
+	private void SkipTitle() {
+		_title_time	= _elapsed_time;
+		for (int i = 0; i < _title_pig.Length; i++) {
+			if (_elapsed_time < TitleTime(i)) {
+				_title.StartTitle(i, SKIP_LIMIT_TIME, _title_pig[i]);
+				_title_time = _elapsed_time + SKIP_LIMIT_TIME * 2;
+			}
+		}
+		_skipped	= true;
 	}
 
 	// 今の語りを最後まで飛ばす(行ごとのコールバックは一度ずつ呼ばれる)

@@ -78,6 +78,32 @@ public class OpeningTests
 		}
 	}
 
+	// the title: the piglets suck at the teats of the lying sow, and each fades once its letter has shown; a Skip
+	// before the last letter has shown leaves no letter on screen, and the unborn piglets are put away
+	[Fact]
+	public void TitlePigletsFeedAndFadeAndAnEarlySkipLeavesNoLetter()
+	{
+		using (Play p = new Play())
+		{
+			p.Run("wait 100");
+			ParentPig sow = Play.Get<ParentPig>("ParentPig");
+			LittlePig last = (LittlePig)sow._little_pig[Title.TITLE_MAX[(int)p.d.lang] - 1];
+			Assert.Equal(ExObject.eSTATE.FEED, last._state);
+			Assert.Same(last, sow._boobs._pigs[(int)last._feed_pos]);
+			Assert.True(Vector2.Distance(last.PartsPos(Pig.ePARTS.NOSE), sow._boobs.GetBoobsCorrectPosition(last._feed_pos)) < 1f);
+			string[] look = p.host.Look().Split('\n');
+			Assert.Contains("feed_0@", System.Array.Find(look, l => l.StartsWith("LittlePig_1 ")));
+			Assert.Contains("+white", System.Array.Find(look, l => l.StartsWith("LittlePig_1 ")));
+			Assert.DoesNotContain("+white", System.Array.Find(look, l => l.StartsWith(last.name + " ")));
+
+			p.Run("tap Skip(Clone)", "wait 400");
+			Assert.DoesNotContain("openning_text", p.host.Look());
+			Assert.DoesNotContain("LittlePig_", p.host.Look());
+			Assert.Equal(0, sow._boobs._pigs_count);
+			p.Clean();
+		}
+	}
+
 	// the opening voice played through: its lines in order, the background colours, the demo button shown with
 	// "The buttons..." and put away after the next lines; petting counts for nothing until it has ended
 	[Fact]
