@@ -22,6 +22,7 @@ public class Host
 		Application.platform = RuntimePlatform.IPhonePlayer;
 		Application.systemLanguage = SystemLanguage.English;
 		WebMediator.eea = false;
+		WebMediator.ads_fail = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			switch (args[i])
@@ -31,6 +32,7 @@ public class Host
 				case "--lang": Application.systemLanguage = Language(args[++i]); break;
 				case "--android": Application.platform = RuntimePlatform.Android; break;
 				case "--eea": WebMediator.eea = true; break;
+				case "--ads-fail": WebMediator.ads_fail = true; break;
 				default: throw new ArgumentException("unknown option " + args[i]);
 			}
 		}

@@ -618,6 +618,8 @@ public class Manager : Module
     public void interstitialAdFailedToShow(string str)
     {
         Log("[OINK] <interstitialAdFailedToShow>");
+
+        _pm.InterstitialAdFailedToShow();
     }
 
     public void changedConsentState()

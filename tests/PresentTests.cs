@@ -194,21 +194,20 @@ public class PresentTests
 		}
 	}
 
-	// the native side answers the box's video with a failure: the volume is what it was before the video
+	// on a network whose ads fail, the box's video fails to play: the box is not won and the sound is started again
+	// as it was before the video
 	[Fact]
-	public void AVideoThatFailsToPlayLeavesTheVolumeOn()
+	public void AVideoThatFailsToPlayWinsNoBoxAndBringsTheSoundBack()
 	{
-		using (Play p = Play.After(0, 0, 0, 0, 0, 2))
+		using (Play p = Play.After(0, 0, 0, 0, 0, 2).Restart("--ads-fail"))
 		{
 			p.Run("wait 50");
 			Pm().LoadVideo();
-			p.Run("wait 800", "tap Balloon", "wait 100");
-			Assert.Equal(1, p.d.volume);
-			p.Run("tap PresentBox");
-			Assert.Contains("[OINK] <PlayVideo>", p.output.ToString());
-			Play.Get<Manager>("Manager").videoAdFailedToPlay("");
+			p.Run("wait 800", "tap Balloon", "wait 100", "tap PresentBox", "wait 5");
 			Assert.Contains("[OINK] <videoAdFailedToPlay>", p.output.ToString());
+			Assert.Contains("Character : AudioRestart", p.output.ToString());
 			Assert.Equal(1, p.d.volume);
+			Assert.Equal(0, PlayerPrefs.GetInt("KEY_PRESENT_BOX_1"));
 			p.Clean();
 		}
 	}
@@ -316,7 +315,8 @@ public class PresentTests
 		return n;
 	}
 
-	// the banner: once when the opening ends (not before), and 2 s after the consent form's answer
+	// the banner: once when the opening ends (not before), 2 s after the consent form's answer, and 2 s after the
+	// start of a saved game
 	[Fact]
 	public void TheBannerShowsWhenTheOpeningEndsAndAfterAConsentChange()
 	{
@@ -338,6 +338,14 @@ public class PresentTests
 			Assert.Equal(1, Count(p.output.ToString(), "WebMediator.ShowBanner"));
 			p.Run("wait 20");
 			Assert.Equal(2, Count(p.output.ToString(), "WebMediator.ShowBanner"));
+			p.Clean();
+		}
+		using (p = p.Restart())                                      // a saved game: 2 s after the start's answer
+		{
+			p.Run("wait 90");
+			Assert.Equal(0, Count(p.output.ToString(), "WebMediator.ShowBanner"));
+			p.Run("wait 20");
+			Assert.Equal(1, Count(p.output.ToString(), "WebMediator.ShowBanner"));
 			p.Clean();
 		}
 	}

@@ -68,14 +68,6 @@ namespace UnityEngine
 		// one frame
 		public static void Tick()
 		{
-			List<Action> later = _later;
-			_later = new List<Action>();
-			foreach (Action a in later)
-			{
-				try { a(); }
-				catch (Exception e) { Report(e); }
-			}
-
 			List<MonoBehaviour> list = Sorted();
 			foreach (MonoBehaviour b in list)
 			{
@@ -84,6 +76,13 @@ namespace UnityEngine
 					b._started = true;
 					Call(b, "Start");
 				}
+			}
+			List<Action> later = _later;
+			_later = new List<Action>();
+			foreach (Action a in later)
+			{
+				try { a(); }
+				catch (Exception e) { Report(e); }
 			}
 			foreach (MonoBehaviour b in list)
 			{
@@ -114,7 +113,7 @@ namespace UnityEngine
 			}
 		}
 
-		// runs at the start of the next Tick
+		// runs in the next Tick, after the Start calls
 		public static void Later(Action a) { _later.Add(a); }
 
 		internal static List<Component> Components() { return _components; }
