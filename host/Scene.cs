@@ -402,12 +402,13 @@ public static class Scene
 		GameObject sow = Make("ParentPig", view, 0, 60);
 		Audio(sow, 2, "se/parent_oink");
 		sow.AddComponent<Feelings>();
-		sow.AddComponent<ParentPig>();
+		sow.AddComponent<ParentPig>().running = true;     // set in the scene: nothing in the scripts sets it, and only Footprint reads it
 		Body(sow);
 		PigSprites(sow.transform, "parent", 1f);
 		SS(sow.transform, "shadow/shadow_parent", "shadow_L shadow_M shadow_S");
 		SS(sow.transform, "upper/shadow/shadow_parent", "shadow_L shadow_M shadow_S");
 		SS(sow.transform, "feelings", "feelings", 0, 120);
+		Footprints(sow);
 		GameObject boobs = Make("boobs", sow.transform, 0, 30);
 		boobs.AddComponent<Boobs>();
 		for (int i = 0; i < (int)Boobs.ePOS.MAX; i++) SS(boobs.transform, "boob_" + (i + 1), "parts", -50 + 20 * (i % 5), -10 * (i / 5));
@@ -444,6 +445,7 @@ public static class Scene
 			SS(lp.transform, "shadow_child", "Shadow");
 			SS(lp.transform, "upper/shadow_child", "Shadow shadow_1 shadow_2 shadow_3 shadow_4");
 			SS(lp.transform, "feelings", "feelings", 0, 50);
+			Footprints(lp);
 		}
 	}
 
@@ -492,8 +494,16 @@ public static class Scene
 					SS(go.transform, s.Substring(0, colon), s.Substring(colon + 1));
 				}
 				if (go.GetComponent<Feelings>() != null) SS(go.transform, "feelings", "feelings", 0, 40);
+				if (f.prefix == "Penguin") Footprints(go);
 			}
 		}
+	}
+
+	// the winter footprints left behind a walker: Footprint and its pool of foot_print roots
+	static void Footprints(GameObject go)
+	{
+		for (int i = 0; i < 4; i++) SS(go.transform, "foot_print", "root");
+		go.AddComponent<Footprint>();
 	}
 
 	//---------------------------------------------------------------------------------------------------------

@@ -252,4 +252,24 @@ public class SeasonTests
 			Assert.NotEqual(Pig.eSLEEP.SLEEPING, sow._sleep_state);
 		}
 	}
+
+	// in winter past cycle 250 the sow, the piglets and the penguins leave footprints, each with its own frames (the
+	// sow's from 35, the penguins' from 70); out of winter none is left, and those left are taken back once played
+	[Fact]
+	public void WinterWalkersLeaveFootprintsThatAreTakenBack()
+	{
+		using (Play p = Season(Data.eSEASON.WINTER, 300, 0, 1, 8))
+		{
+			p.Run("wait 200");
+			int[] frames = p.host.Look().Split('\n').Where(l => l.StartsWith("foot_print ("))
+				.Select(l => int.Parse(l.Substring(l.IndexOf("run@") + 4).TrimEnd('*'))).ToArray();
+			Assert.Contains(frames, f => f < 35);
+			Assert.Contains(frames, f => f >= 35 && f < 70);
+			Assert.Contains(frames, f => f >= 70);
+			p.d.SetSeason(Data.eSEASON.SPRING);
+			p.Run("wait 60");
+			Assert.DoesNotContain("foot_print", p.host.Look());
+			p.Clean();
+		}
+	}
 }
