@@ -46,8 +46,8 @@ public class PigTests
 			p.Run("wait 500", "look");
 			p.Clean();
 			string look = p.output.ToString();
-			Assert.Contains("ParentPig [Feelings,ParentPig]", look);
-			Assert.Contains("LittlePig_1 [Feelings,LittlePig]", look);
+			Assert.Contains("ParentPig [Feelings,ParentPig,Footprint]", look);
+			Assert.Contains("LittlePig_1 [Feelings,LittlePig,Footprint]", look);
 			Assert.DoesNotContain("LittlePig_2", look);
 			Assert.NotEqual(before, GameObject.Find("LittlePig_1").transform.localPosition);
 		}
