@@ -226,6 +226,7 @@ public static class Scene
 		voice.AddComponent<Voice>();
 		Make("cn", voice.transform).AddComponent<SpriteRenderer>();
 		Resources.Add("prefab/Voice", voice);
+		for (int i = 0; i < 37; i++) Resources.Add("img/cn_text/" + i, new Sprite("img/cn_text_" + i));    // the Chinese lines' texts, the last one blank
 
 		GameObject skip = Make("Skip", null);
 		skip.layer = LayerMask.NameToLayer("UI");

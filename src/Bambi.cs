@@ -60,7 +60,13 @@ public class Bambi : Chick
 	protected override void SetSpriteStudio(int chick_no)
 	{
         // 共通設定値
-        SetDataID(DataStatus.ID_BAMBI, 2, 1, 3, 4, 5, 7);    // 息子[バンビ]
+        SetDataID(DataStatus.ID_BAMBI,    // ディレクトリの動く頻度設定データID
+                  2,                      // 歩く頻度設定データID
+                  1,                      // 駆ける頻度設定データID
+                  3,                      // 休眠から目覚める頻度
+                  4,                      // 休眠に入る頻度
+                  5,                      // ディレクトリの動く頻度
+                  7);                     // 息子[バンビ]
 
         this.SLEEP_LV   = 5;    // 初期眠気度
         this.FOOD_LV    = 7;    // エサ欲しがり度

@@ -36,7 +36,7 @@ public class Effect : Module
 		_owner			= owner;
 		_delay			= delay;
 		_speed			= speed;
-		_count			= count > 0 ? count : 1;
+		_count			= count;
 		_title			= FindTitle(owner);
 		_bubble_pos		= new Vector2[_count];
 		_bubble_flying	= new bool[_count];

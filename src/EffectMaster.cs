@@ -1,9 +1,9 @@
 /*
  * The happies that flow from the happy counter to the node being mastered (prefab/EffectMaster,
  * one instance made by HappyManager.Init and reused for every mastery). BecomeBubble(target,
- * from, count, time) emits count happies from the counter over EMIT_TIME; each takes time
- * seconds to reach the node. HappyManager times the rest itself, so the effect only plays and
- * goes idle; it is not destroyed.
+ * from, count, time) moves the effect from the counter to the node over time seconds and goes
+ * idle EMIT_TIME later; count is not used. HappyManager times the rest itself, so the effect
+ * only plays and goes idle; it is not destroyed.
  */
 using UnityEngine;
 
@@ -20,7 +20,7 @@ public class EffectMaster : Module
 	public void BecomeBubble(Transform target, Transform from, int count, float time) {
 		_target			= target;
 		_from_pos		= Utils.InverseToLocalPosition((Vector2)from.position);
-		_time			= time > 0f ? time : 0f;
+		_time			= time;
 		_elapsed_time	= 0f;
 		_playing		= true;
 		Vector3 pos = from.position;

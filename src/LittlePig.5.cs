@@ -840,7 +840,7 @@ public partial class LittlePig : Pig
 			return;
 		}
 		LittlePig pig = other.transform.parent != null ? other.transform.parent.gameObject.GetComponent<LittlePig>() : null;
-		if (pig != null && pig != this && other.gameObject == pig._collider && pig.no >= 0 && pig.no < _collider_list.Length)
+		if (pig != null && pig != this && other.gameObject == pig._collider)
 		{
 			if (!_collider_list[pig.no])
 			{
@@ -906,7 +906,7 @@ public partial class LittlePig : Pig
 			return;
 		}
 		LittlePig pig = other.transform.parent != null ? other.transform.parent.gameObject.GetComponent<LittlePig>() : null;
-		if (pig != null && pig != this && other.gameObject == pig._collider && pig.no >= 0 && pig.no < _collider_list.Length)
+		if (pig != null && pig != this && other.gameObject == pig._collider)
 		{
 			if (_collider_list[pig.no])
 			{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// issue 15: the collection tab
+// The collection tab
 public class CollectionTests
 {
 	// a save whose opening is over, with these boxes won, every node of these levels ({ id, from, to }, ...) and these

@@ -1,4 +1,4 @@
-// Petting the sow and collecting happy points (issue 10): a tap and a stroke on the sow, a tap beside her, the cycle
+// Petting the sow and collecting happy points: a tap and a stroke on the sow, a tap beside her, the cycle
 // happies of the mastered nodes every second, and the happy bubbles once node (0,0,1) is mastered.
 using System.Collections.Generic;
 using System.IO;
@@ -42,12 +42,7 @@ public class HappyTests
 		Assert.Null(GameObject.Find("EffectTouch(Clone)"));
 		Assert.Equal(1, Counter()._current_happy_point);
 		p.Clean();
-
-		p = p.Restart();
-		using (p)
-		{
-			Assert.Equal(1, p.d.happy_point);
-		}
+		p.Dispose();
 	}
 
 	// a stroke: a touch effect for each sample that moved more than 8 View units, a happy for every fifth

@@ -1,4 +1,4 @@
-// The meal tab (issue 13): a food is selected on the table and released in the field; the sow, or the season's
+// The meal tab: a food is selected on the table and released in the field; the sow, or the season's
 // hungry friend, walks to it and eats it; a tap takes it back; some releases put nothing out.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The first-run opening (issue 8): from a fresh save through the title, the voice blocks and the two petting lessons
+// The first-run opening: from a fresh save through the title, the voice blocks and the two petting lessons
 // to normal play; resuming at a saved stage; Skip; the Japanese first-mastery explanation; the Chinese voice sprites.
 using System.Collections.Generic;
 using UnityEngine;

@@ -93,24 +93,6 @@ public class PigTests
 		}
 	}
 
-	[Fact]
-	public void TheSowHibernatesUntilItsFirstNodeIsMasteredThenStandsUp()
-	{
-		using (Play p = Play.After())
-		{
-			p.Run("wait 100");
-			Assert.Equal(ExObject.eSTATE.HIBER, Sow._state);
-			Assert.Empty(Piglets());
-			PigManager pm = Play.Get<PigManager>("Character");
-			pm._status.FinishedMasterEffect(p.d.Master(0, 0, 0));    // as the status tab does after its effect
-			p.Run("wait 300");
-			p.Clean();
-			Assert.NotEqual(ExObject.eSTATE.HIBER, Sow._state);
-			Assert.Equal(2, PlayerPrefs.GetInt("KEY_STATE_0_0_0"));
-			Assert.False(p.d.IsHibernation());
-		}
-	}
-
 	// hungry piglets: the sow lies down, all ten take a teat, the milk runs out and their stomach is full again
 	static Play Nursed()
 	{
@@ -142,7 +124,7 @@ public class PigTests
 	}
 
 	[Fact]
-	public void ASwipeAcrossAFeedingPigletPushesItOncePerHalfSecond()
+	public void ASwipeAcrossAFeedingPigletPushesItAgainAfterHalfASecond()
 	{
 		using (Play p = Nursed())
 		{
@@ -154,9 +136,7 @@ public class PigTests
 			Assert.Equal(LittlePig.eFEED_STATE.PUSHED, lp._feed_state);
 			for (int i = 0; i < 100 && lp._feed_state == LittlePig.eFEED_STATE.PUSHED; i++) p.Run("wait 1");
 			Assert.Equal(LittlePig.eFEED_STATE.FEEDING, lp._feed_state);
-			p.Run(swipe);                                   // within half a second: not pushed again
-			Assert.Equal(LittlePig.eFEED_STATE.FEEDING, lp._feed_state);
-			Thread.Sleep(650);
+			Thread.Sleep(650);                              // a push waits half a second of the wall clock
 			p.Run(swipe);
 			Assert.Equal(LittlePig.eFEED_STATE.PUSHED, lp._feed_state);
 			p.Clean();

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// issue 14: presents and ads (the welcome-back gift, the balloon and its video box, the interstitial, the banner)
+// Presents and ads (the welcome-back gift, the balloon and its video box, the interstitial, the banner)
 public class PresentTests
 {
 	static PigManager Pm() { return Play.Get<PigManager>("Character"); }

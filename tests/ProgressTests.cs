@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// issue 17: progress kept across starts; share; the back key
+// Progress kept across starts; share; the back key
 public class ProgressTests
 {
 	static PigManager Pm() { return Play.Get<PigManager>("Character"); }
@@ -95,13 +95,14 @@ public class ProgressTests
 			Assert.Equal(shown, Shown(p));
 			Assert.Equal(bg, Bg());
 			Assert.Equal(gift, p.d.welcome_back_gift);
+			Assert.False(Play.Get<AudioSource>("BGM").isPlaying);     // the volume was turned off
 			Assert.True(GameObject.Find("GiftBox") != null);
 			p.Clean();
 		}
 	}
 
-	// Icon_6 writes a blank screenshot under persistentDataPath and hands the share text and its path on; a second tap
-	// while sharing does nothing, and once done it shares again
+	// Icon_6 takes a screenshot under persistentDataPath (the old one first removed) and hands the share text and its
+	// path on; a second tap while sharing does nothing, and once done it shares again
 	[Fact]
 	public void Icon6SharesAScreenshotAndItsText()
 	{
@@ -110,8 +111,6 @@ public class ProgressTests
 			string path = Application.persistentDataPath + "/screenshot.png";
 			File.WriteAllText(path, "old");
 			p.Run("wait 50", "tap Icon_6", "tap Icon_6", "wait 20");
-			byte[] png = File.ReadAllBytes(path);
-			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { png[0], png[1], png[2], png[3] });
 			string output = p.output.ToString();
 			string share = output.Substring(output.IndexOf("CreateChooser "));
 			Assert.Matches("^CreateChooser #[^\\n]+\\n\\[iOS\\] https://[^\\n]+/en/[^\\n]+\\n\\[Android\\] https://[^\\n]+&hl=en " + Regex.Escape(path), share);

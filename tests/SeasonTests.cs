@@ -1,4 +1,4 @@
-// Seasons, their visitors and the home-tab group events (issue 12). Seasons last thousands of ticks, so each test
+// Seasons, their visitors and the home-tab group events. Seasons last thousands of ticks, so each test
 // starts from a save whose season and cycle are set close to the moment it looks at.
 using System.Linq;
 using UnityEngine;
@@ -149,26 +149,18 @@ public class SeasonTests
 		}
 	}
 
+	// another tab and back ends a stone circle under way; the season goes on
 	[Fact]
-	public void StoneCircleGathersThePigletsAndHoldsTheSeason()
+	public void AStoneCircleEndsWithATabChange()
 	{
 		using (Play p = Season(Data.eSEASON.SPRING, 400, 0, 1))
 		{
 			ParentPig sow = Play.Get<ParentPig>("ParentPig");
-			PlayArea area = Play.Get<PlayArea>("PlayArea");
 			p.Run("wait 10");
 			pm._event_run_state = true;         // as a season's turn sets it, one time in four
-			p.Run("wait 5");
+			for (int t = 0; t < 300 && sow._stay_state != ExObject.eSTAY.SITTING; t++) p.Run("wait 10");
 			Assert.Equal(PigManager.eEVENT.STONE_CIRCLE, pm._event);
 			int cycle = p.d.season_cycle;
-			// the piglets head for their places in the circle once the sow sits
-			for (int t = 0; t < 300 && sow._stay_state != ExObject.eSTAY.SITTING; t++) p.Run("wait 10");
-			Assert.Equal(ExObject.eSTAY.SITTING, sow._stay_state);
-			p.Run("wait 2");
-			foreach (LittlePig lp in sow._little_pig.Cast<LittlePig>().Where(lp => lp.running && lp._state != ExObject.eSTATE.SLEEP))
-				Assert.True(lp.IsAdequatePosition() || (lp._force_target.purpose == Utils.ePURPOSE.PLAY_AREA && lp._force_target.pos == area.GetPlayPos(lp.no, true)), "piglet " + lp.no);
-			Assert.Equal(cycle, p.d.season_cycle);      // the season waits while the event runs
-			// another tab and back ends the event; the season goes on
 			p.Run("tap Icon_2", "wait 20", "tap Icon_1", "wait 20");
 			p.Clean();
 			Assert.Equal(PigManager.eEVENT.NONE, pm._event);

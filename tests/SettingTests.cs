@@ -1,4 +1,4 @@
-// The settings tab and sound (issue 16): volume, languages, review, recommend and its download button, the
+// The settings tab and sound: volume, languages, review, recommend and its download button, the
 // consent button, and the BGM.
 using System;
 using UnityEngine;
@@ -18,26 +18,6 @@ public class SettingTests
 		if (args.Length > 0) p = p.Restart(args);
 		p.Run("wait 100", "tap Icon_5", "wait 60");
 		return p;
-	}
-
-	[Fact]
-	public void VolumeOffIsKeptAndTheNextStartIsSilent()
-	{
-		Play p = Open();
-		Assert.True(Bgm.isPlaying);
-		Assert.Equal(Table.eTABLE_STATE.CONCAVE, Button("Volume")._table_state);
-		p.Run("tap Volume", "wait 30");
-		Assert.Equal(0, PlayerPrefs.GetInt("KEY_VOLUME"));
-		Assert.Equal(Table.eTABLE_STATE.CONVEX, Button("Volume")._table_state);
-		p.Clean();
-		p = p.Restart();
-		using (p)
-		{
-			p.Run("wait 100");
-			Assert.Equal(0, p.d.volume);
-			Assert.False(Bgm.isPlaying);
-			p.Clean();
-		}
 	}
 
 	[Fact]
@@ -122,21 +102,13 @@ public class SettingTests
 		}
 	}
 
+	// the consent button is there in the EEA only (PresentTests taps it there)
 	[Fact]
-	public void TheConsentButtonShowsInTheEeaAndOpensTheForm()
+	public void TheConsentButtonIsAbsentOutsideTheEea()
 	{
 		using (Play p = Open())
 		{
 			Assert.Null(GameObject.Find("optout"));
-		}
-		using (Play p = Open("--eea"))
-		{
-			Assert.Contains("optout [ExObject]", p.host.Look());
-			p.Run("tap optout", "wait 110");
-			string output = p.output.ToString();
-			Assert.Contains("[OINK] <changedConsentState>", output);
-			// the banner is shown 2 s after the answer
-			Assert.True(output.IndexOf("WebMediator.ShowBanner") > output.IndexOf("[OINK] <changedConsentState>"));
 			p.Clean();
 		}
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// issue 11: the tabs and the status tree
+// The tabs and the status tree
 public class StatusTests
 {
 	// a save whose opening is over, with these happy points and these nodes (id, lv, node, ...) mastered, started again

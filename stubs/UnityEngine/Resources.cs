@@ -1,6 +1,7 @@
 // Stand-in for Unity's Resources and the asset types the scripts load (TextAsset, AudioClip, Sprite).
-// The start registers prefabs and other assets with Resources.Add; files Resources/<path>.csv|.txt|.bytes beside
-// the program load as TextAsset; unregistered clips and sprites are blank placeholders.
+// The start registers prefabs and other assets with Resources.Add (LoadAll returns those at or below a path); files
+// Resources/<path>.csv|.txt|.bytes beside the program load as TextAsset; unregistered clips and sprites are blank
+// placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +13,6 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 		static readonly string[] TEXT_EXTENSIONS = { ".csv", ".txt", ".bytes" };
-		const int PLACEHOLDER_SPRITES = 37;      // img/cn_text: 36 texts and a blank
 
 		// a prefab (a GameObject tree, taken out of the scene: never found, never ticked) or any asset
 		public static void Add(string path, Object asset)
@@ -51,12 +51,10 @@ namespace UnityEngine
 			return o as T;
 		}
 
+		// the assets registered at path or below it (path/...), in the order they were added
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
-			Object o;
-			if (_assets.TryGetValue(path, out o)) return (o is T) ? new T[] { (T)o } : new T[0];
-			if (typeof(T) != typeof(Sprite)) return new T[0];
-			return Enumerable.Range(0, PLACEHOLDER_SPRITES).Select(i => (T)(Object)new Sprite(path + "_" + i)).ToArray();
+			return _assets.Where(a => a.Key == path || a.Key.StartsWith(path + "/")).Select(a => a.Value).OfType<T>().ToArray();
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
