@@ -1,6 +1,6 @@
 // The start: plays the Unity player's part for the game's scripts. Options: --prefs FILE (default game.prefs),
-// --seed N, --lang en|ja|ko|cn, --android, --eea, --ads-fail. Reads input lines from standard input (see Host.Run and the README);
-// at the end of input it quits as the quit line does.
+// --seed N, --lang en|ja|ko|cn, --android, --eea, --ads-fail. Reads input lines from standard input (see Host.Run
+// and the README); at the end of input it quits as the quit line does.
 using System;
 
 public static class Program
