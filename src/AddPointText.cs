@@ -94,8 +94,6 @@ public class AddPointText : Module
 		// 親の位置へ--------------------------------------
 		transform.position = new Vector3(pos.x, _owner.transform.position.y, transform.position.z); // 参照点
 		_target            = new Vector3(transform.position.x, _owner.transform.position.y-0.2f, transform.position.z); // 移動先
-
-		_target = pos;
 	}
 
 	public void Plus( Vector2 pos, int happy, float limit_time, float coef, Color color )
