@@ -184,8 +184,7 @@ public class Balloon : Module {
 		this.gameObject.SetActive(true);
 	
 		// 適当に座標を決める
-		float pos_y = Random.Range( AreaLimit._screen_bottom + 100.0f, AreaLimit._screen_top - 100.0f )
-					 + AreaLimit._screen_bottom + 100.0f;
+		float pos_y = Random.Range( AreaLimit._screen_bottom + 100.0f, AreaLimit._screen_top - 100.0f );
 		float pos_x = 0;
 		if( Random.Range(0,2)==0 )
 		{
