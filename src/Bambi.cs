@@ -104,7 +104,7 @@ public class Bambi : Chick
         // 期待するエサ
         _expect_food = Data.eFOOD_TYPE.NONE;
         // 指定の番号の場合は、三兄弟共通の期待するエサを用意しておく
-        if (chick_no == 34)
+        if (chick_no == 0)
         {
             _reserve_expect_food = ExpectFood();    // 先に用意しておく
         }
