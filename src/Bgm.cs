@@ -48,6 +48,7 @@ public class Bgm : Module
 			   &&d.IsMaster(DataStatus.ID_PIG, 1, 0)))
 			{
 				_audio.clip = _clip_bgm_1;
+				StopAllCoroutines();
 				StartCoroutine(Fadein(_audio));
 			}
 		}
@@ -92,7 +93,7 @@ public class Bgm : Module
 		audio.Play();
 
 		// 少しずつ音量を上げる
-		for (int i = 0; i < 30; i++) {
+		while (audio.volume < 1.0f) {
 			if (this._audio.volume >= 1.0f)			        break;
 			audio.volume += 0.02f;
 			yield return new WaitForSeconds(0.1f);

@@ -209,6 +209,11 @@ namespace UnityEngine
 			return c;
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			foreach (Coroutine c in _coroutines) if (c._owner == owner) c._done = true;
+		}
+
 		static bool OwnerLive(Coroutine c)
 		{
 			MonoBehaviour b = c._owner;

@@ -206,6 +206,8 @@ namespace UnityEngine
 			}
 			throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name);
 		}
+
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
 	public sealed class Coroutine
