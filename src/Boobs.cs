@@ -522,6 +522,7 @@ public class Boobs : MonoBehaviour {
 
 			}else if(pos == ePOS.BTM_C){
 				p_pos2 = ePOS.BTM_R;
+				p_pos = ePOS.TOP_R;
 					
 			}else if(pos == ePOS.BTM_R){
 				p_pos2 = ePOS.BTM_RR;
