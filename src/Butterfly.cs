@@ -153,7 +153,7 @@ public class Butterfly : GenericTarget {
                 _state = eSTATE.NONE;
 
                 _sprite.HideSetForce(_sprite.IDGetParts("roor"), true, true);
-                gameObject.SetActive(true);
+                gameObject.SetActive(false);
             } else {
                 SetTarget();
                 _move_speed = UnityEngine.Random.Range(10, 30);
