@@ -230,7 +230,7 @@ public class CharacterButton : StatusButton {
 	public override void Resume(int id, int level, int node) {
 		base.Resume(id, level, node);
 		if(d.character[_id].level > 0) {
-			if(d.character[_id].level == (d.character[_id].node.Length+1)) {
+			if(IsGold()) {
 				// マスターキャラ
 				RestoreColor(Table.COLOR_COMP, Table.COLOR_COMP_SIDE, Table.COLOR_STATUS_SHADOW);
 				_appear(Table.COLOR_COMP, id, level, node);
