@@ -728,7 +728,7 @@ public class Chick : GenericTarget
 						{
 							if( AreaLimit._screen_right > transform.localPosition.x )
 							{
-								if( (table.LocalPosition().y > transform.position.y) ||
+								if( (table.LocalPosition().y > transform.localPosition.y) ||
 									(table._type != Table.eBUTTON.CHARACTER) )
 								{
 									transform.localPosition = new Vector2(transform.localPosition.x, transform.localPosition.y-1);
@@ -1795,7 +1795,7 @@ public class Chick : GenericTarget
 		{
 			if( IsMasterTurn(d.IDToDir(i)) )
 			{
-				dirs[i+1] = d.IDToDir(i);
+				dirs[num] = d.IDToDir(i);
 				num++;
 			}
 		}
