@@ -1163,13 +1163,13 @@ public class DataStatus : Module {
         data = SetNode(node, 10, GetState(), 174000, 3, 6, GetUnlock(1), 3);
         data.unlock[0] = new sUNLOCK(cr.id, node.lv, 1);
         data.unlock[1] = new sUNLOCK(cr.id, node.lv, 2);
-        data.unlock[2] = new sUNLOCK(1, MasterDuckNewStand);
+        data.unlock[2] = new sUNLOCK(1, MasterDuckNewWalk);
         data = SetNode(node, 11, GetState(), 174000, 3, 6, GetUnlock(1), 2);
         data.unlock[0] = new sUNLOCK(cr.id, node.lv+1, 0);
-        data.unlock[1] = new sUNLOCK(1, MasterDuckNewStand);
+        data.unlock[1] = new sUNLOCK(1, MasterDuckNewWalk);
         data = SetNode(node, 12, GetState(), 174000, 3, 6, GetUnlock(1), 2);
         data.unlock[0] = new sUNLOCK(cr.id, node.lv+1, 0);
-        data.unlock[1] = new sUNLOCK(1, MasterDuckNewStand);
+        data.unlock[1] = new sUNLOCK(1, MasterDuckNewWalk);
 
         node = SetLevel(cr, 4, 42, 92, 1);
         data = SetNode(node, 43, GetState(), 176000, 2, 4, GetUnlock(2), 1);
