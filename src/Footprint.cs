@@ -116,7 +116,7 @@ public class Footprint : MonoBehaviour
     {
         if (_used.Count == 0) return;
 
-        for(int i=0;i<_used.Count;i++)
+        for(int i=_used.Count-1;i>=0;i--)
         {
             Script_SpriteStudio_Root sprite = (Script_SpriteStudio_Root)_used[i];
             if (sprite.AnimationCheckPlay() == false)
