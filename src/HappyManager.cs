@@ -335,6 +335,7 @@ public class HappyManager : Module {
 
 		// digit数に合わせて座標をずらす
 		SetPointPos(_sprite_number, d.happy_point);
+		_current_happy_point = d.happy_point;
 
 		running = true;
 	}

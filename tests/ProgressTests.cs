@@ -91,6 +91,7 @@ public class ProgressTests
 		{
 			p.Run("wait 1");
 			Assert.Equal(before, Snapshot(p.d));
+			Assert.Equal(p.d.happy_point, Play.Get<HappyManager>("HappyPoint")._current_happy_point);     // shown at once
 			p.Run("wait 300");
 			Assert.Equal(shown, Shown(p));
 			Assert.Equal(bg, Bg());
