@@ -501,7 +501,7 @@ public partial class LittlePig : Pig
         {
             if (ChkCollisionForSearchPath(start_pos, dis, angle, Utils.Color(213, 132, 224, 0.5f)) == false)
             {
-                ret = Utils.GetPosFromDistanceAndAngle(start_pos, dis, Utils.GetStandardAngle(next_direction.dir, next_direction.side));
+                ret = Utils.GetPosFromDistanceAndAngle(start_pos, dis, angle);
                 break;
             }
 

@@ -185,10 +185,15 @@ public class SeasonTests
 			Assert.Equal(ExObject.eSIDE.RIGHT, sow._side);
 			Assert.True(area.transform.localScale.x < 0);
 			int cycle = p.d.season_cycle;
-			// the piglets walk to their places and sit down; with the eighth seated the watching begins
-			for (int t = 0; t < 150 && pm._event_state == PigManager.eEVENT_STATE.START; t++) p.Run("wait 10");
+			// the piglets walk to their places and sit down; the tick after the eighth is seated, the watching begins
+			int seated = 0;
+			for (int t = 0; t < 1500 && pm._event_state == PigManager.eEVENT_STATE.START; t++)
+			{
+				seated = sow._little_pig.Cast<LittlePig>().Count(lp => lp.IsAdequatePosition() && lp._stay_state == ExObject.eSTAY.SITTING);
+				p.Run("wait 1");
+			}
 			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
-			Assert.True(sow._little_pig.Cast<LittlePig>().Count(lp => lp.IsAdequatePosition() && lp._stay_state == ExObject.eSTAY.SITTING) > 7);
+			Assert.True(seated > 7);
 			Assert.Equal(cycle, p.d.season_cycle);      // the season waits while the event runs
 			// the seated sow does not call the piglets to her during the circle
 			Assert.DoesNotContain(sow._little_pig.Cast<LittlePig>(), lp => lp._force_target.purpose == Utils.ePURPOSE.PARENT);
