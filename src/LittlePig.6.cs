@@ -702,7 +702,7 @@ public partial class LittlePig : Pig
 		float degree = geton_pig._angle;
 		ExObject.eSIDE pushedTo = GetPushedTo(degree);
 		int num = UnityEngine.Random.Range(0, 2);
-		if (pushedTo == ExObject.eSIDE.IGNORE && num == 2) {
+		if (pushedTo == ExObject.eSIDE.IGNORE && num == 0) {
 			StartStay(_face_dir);
 			DoStayStruggle(base.transform);
 		} else if (pushedTo != ExObject.eSIDE.IGNORE && num == 1) {
