@@ -29,7 +29,7 @@ public partial class LittlePig : Pig
 			v = new UnityEngine.Vector2(this._parent_pig._flat_collider.transform.position.x + UnityEngine.Random.Range(-0.1f, 0.1f), this._parent_pig._flat_collider.transform.position.y - 0.05f + 0.01f * (float)no);
 		}
 		this._climb_target = Utils.InverseToLocalPosition(v);
-		float angle = Utils.GetAngle(base.transform.localPosition, this._target);
+		float angle = Utils.GetAngle(base.transform.localPosition, this._climb_target);
 		Utils.sMigration migration = Utils.GetMigration(angle);
 		if (migration.dir != this._direction && migration.side != this._side)
 		{
