@@ -21,6 +21,7 @@ public class Manager : Module
     public EffectTouch                  _effect_prefab;
 
     private Vector2                     _start_pos = Vector2.zero;
+    private Vector2                     _pig_start_pos = Vector2.zero;
     private Vector2                     _prev_pos = Vector2.zero;
     private Vector2                     _prev_position = Vector2.zero;
     private Vector2                     _prev_effect_pos = Vector2.zero;
@@ -273,18 +274,18 @@ public class Manager : Module
             {
                 if (Input.GetMouseButtonDown(0))
                 {
-                    _start_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    _pig_start_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 }
                 else if (Input.GetMouseButton(0))
                 {
                     Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    float d = Vector2.Distance(_start_pos, pos);
+                    float d = Vector2.Distance(_pig_start_pos, pos);
                     if (d > 0.1f)
                     {
                         RaycastHit2D[] hit = Physics2D.RaycastAll(pos, -Vector2.up, 5.0f, _layerMask);
                         if (hit != null)
                         {
-                            float angle = Utils.GetAngle(_start_pos, pos);
+                            float angle = Utils.GetAngle(_pig_start_pos, pos);
 
                             for (int i = 0; i < hit.Length; ++i)
                             {
