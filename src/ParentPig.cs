@@ -1145,7 +1145,9 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 						}
 					}
 				}
-				SetFeedAnimation();
+				if (_feed_state == eFEED.FEEDING) {
+					SetFeedAnimation();
+				}
 			} else if (_feed_state == eFEED.TROUBLE_START) {
 				_feed_state = eFEED.TROUBLE;
 				SetFeedTrableAnimation();
@@ -1557,7 +1559,7 @@ Log(_food._food_state + " " + d.milk + " " + current_food + " " + pos + " " + _e
 		if (d.IsMaster(0, 3, 0)) {
 			if (_force_target.purpose == Utils.ePURPOSE.FOOD && Vector2.Distance(transform.localPosition, _food.transform.localPosition) < 100f) {
 				_walk_speed = 15;
-				float angle =Utils.GetAngle(_force_target.pos, transform.localPosition);
+				float angle =Utils.GetAngle(transform.localPosition, _force_target.pos);
 				_target = Utils.GetPosFromDistanceAndAngle(transform.localPosition, 100f, angle);
 			} else if (IsNeedFixedPos()) {
 				_force_target.pos	= GetFixedPos();

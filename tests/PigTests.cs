@@ -1,6 +1,7 @@
 // The sow and the piglets on their own: moving about, waking from hibernation, nursing, and swiping piglets off
 // the teats once the milk is gone.
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -102,7 +103,7 @@ public class PigTests
 		Assert.Equal(ExObject.eSTATE.FEED, sow._state);
 		for (int i = 0; i < 100 && sow._boobs._pigs_count < 10; i++) p.Run("wait 50");
 		Assert.Equal(10, sow._boobs._pigs_count);
-		for (int i = 0; i < 20 && p.d.milk > 0; i++) p.Run("wait 20");
+		for (int i = 0; i < 400 && p.d.milk > 0; i++) p.Run("wait 1");
 		return p;
 	}
 
@@ -111,6 +112,9 @@ public class PigTests
 	{
 		using (Play p = Nursed())
 		{
+			// her trouble starts with its own frames of the sleep clip (98 on, five a direction) before she nurses on
+			int frame = 98 + (int)Sow._direction * 5;
+			Assert.Matches("ParentPig .* lower/parent:sleep@(" + string.Join("|", Enumerable.Range(frame, 5)) + ")\\b", p.host.Look());
 			p.Run("wait 5");
 			p.Clean();
 			Assert.Equal(0, p.d.milk);
