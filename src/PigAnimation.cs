@@ -229,6 +229,8 @@ public class PigAnimation : StateObject
         float speed_tmp = speed;
         if (_gRUN_CHG_S[f, t] == -1)
         {
+            f = (int)to;
+            t = (int)from;
             speed_tmp *= -1.0f;
         }
         int initial_frame = 0;
@@ -236,7 +238,7 @@ public class PigAnimation : StateObject
         int start_frame = _gRUN_CHG_S[f, t];
 
         // ジャストのズレ問題調整
-        if (_gRUN_CHG_S[f,t] == -1)
+        if (_gRUN_CHG_S[(int)from, (int)to] == -1)
         {
             end_frame++;
             start_frame++;
@@ -1266,7 +1268,7 @@ public class PigAnimation : StateObject
         int anim_no = Utils.AnimationNo(sprite, "stay_" + ((int)dir + 1));
 
         int start_frame = _gSTAY_S[(int)face_dir] + (6 * pattern);
-        int end_frame = _gSTAY_E[(int)face_dir] + (5 * pattern);
+        int end_frame = _gSTAY_E[(int)face_dir] + (6 * pattern);
 
         AnimationPlay(sprite, anim_no, count, 0, speed,
             Script_SpriteStudio_Root.PlayStyle.NORMAL, null, start_frame, "_start", end_frame);

@@ -69,7 +69,8 @@ public class PresentTests
 		}
 	}
 
-	// paused and resumed: nothing within 10 s; then 10 s worth halved, 30 s, 2 min after 12 h, 5 min after a day
+	// paused and resumed: nothing within 10 s; then 10 s worth halved, 30 s, 2 min after 12 h, 5 min after a day; the
+	// hearts fly up to 5 s from the farthest box before it goes
 	[Fact]
 	public void TheGiftIsSizedByTheTimeAway()
 	{
@@ -91,7 +92,7 @@ public class PresentTests
 				}
 				Assert.Equal("♥" + gift[i], Text(box));
 				Assert.Equal(gift[i], p.d.welcome_back_gift);
-				p.Run("tap GiftBox", "wait 200");
+				p.Run("tap GiftBox", "wait 300");
 				Assert.False(box.gameObject.activeSelf);
 				Assert.Equal(0, p.d.welcome_back_gift);
 			}

@@ -232,10 +232,15 @@ public class SeasonTests
 				p.Run("wait 1");
 			}
 			Assert.Equal(PigManager.eEVENT.LOOKIN, pm._event);
-			// the piglets go to their places by her and peek; with the sixth the watching begins
-			for (int t = 0; t < 300 && pm._event_state != PigManager.eEVENT_STATE.NORMAL; t++) p.Run("wait 10");
+			// the piglets go to their places by her and peek; the tick after the sixth is in, the watching begins
+			int peeking = 0;
+			for (int t = 0; t < 3000 && pm._event_state != PigManager.eEVENT_STATE.NORMAL; t++)
+			{
+				peeking = sow._little_pig.Cast<LittlePig>().Count(lp => lp.IsAdequatePosition() && lp._stay_state == ExObject.eSTAY.LOOKIN);
+				p.Run("wait 1");
+			}
 			Assert.Equal(PigManager.eEVENT_STATE.NORMAL, pm._event_state);
-			Assert.True(sow._little_pig.Cast<LittlePig>().Count(lp => lp.IsAdequatePosition() && lp._stay_state == ExObject.eSTAY.LOOKIN) > 5);
+			Assert.True(peeking > 5);
 			Assert.Equal(Pig.eSLEEP.SLEEPING, sow._sleep_state);       // she sleeps on while they look in
 			p.Run("wait 590");
 			Assert.Equal(PigManager.eEVENT.LOOKIN, pm._event);
