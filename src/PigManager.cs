@@ -1793,7 +1793,7 @@ public class PigManager : Module
 	
 	public void AdmissionHiberDuckChick( int no )
 	{
-		if ( d.season == Data.eSEASON.SUMMER )
+		if ( d.season == Data.eSEASON.SUMMER && d.season_cycle > 100 && d.season_cycle < 4600 )
 		{
 			Hole hole = _duck[no+1]._hole;
 			if ( hole != null && hole._state != Hole.eHOLE_STATE.NONE )
