@@ -740,8 +740,7 @@ public class StatusManager : TabManager {
           }
           else if (target._table_state == Table.eTABLE_STATE.CONCAVE ||
                    target._table_state == Table.eTABLE_STATE.PRE_CONCAVE) {
-            if (_reserved_button != null &&
-                _reserved_id != cb._id) {
+            if (_reserved_button != null) {
               InitReserved();
             }
             cb.Off();
