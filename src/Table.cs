@@ -459,10 +459,13 @@ public class Table : StateObject
 		Color white = Color.white;
 		this._cb[0].SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref color);
 		this._cb[1].SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref side_color);
+		this._cb[2].SetOverall(Library_SpriteStudio.KindColorOperation.MUL, ref shdw_color);
 		this._now_color = color;
 		this._chg_color = Color.black;
 		this._now_side_color = side_color;
 		this._chg_side_color = Color.black;
+		this._now_shdw_color = shdw_color;
+		this._chg_shdw_color = Color.black;
 	}
 
 	public void SetButtonAnimation(Table.eSIDE_COLOR side_color)
