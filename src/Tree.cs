@@ -66,6 +66,8 @@ public class Tree : ExObject
             return;
         }
 
+        gameObject.SetActive(true);
+
         _tree_state = eTREE_STATE.START;
 
         _season = season;
@@ -77,7 +79,7 @@ public class Tree : ExObject
         //表示する
         _sprite_front.HideSetForce(_sprite_front.IDGetParts("root"), false, true);
 
-        _sprite_front.HideSetForce(_sprite_front.IDGetParts("tree"), true, false);
+        _sprite_front.HideSetForce(_sprite_front.IDGetParts("tree"), false, false);
 
         SetupAnimation(_sprite_front, season, 1.0f);
 
