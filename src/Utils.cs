@@ -200,8 +200,8 @@ public static class Utils
 		Vector2 a2 = new Vector2(b.x - p.x, b.y - p.y);
 		float bai1 = Mathf.Pow( (float)(a1.x * a1.x + a1.y * a1.y ) , 0.5f);
 		float bai2 =  Mathf.Pow( (float)(a2.x * a2.x + a2.y * a2.y ) , 0.5f);
-		float cos = (a1.x * a2.x + a1.y * a2.y) / (bai1 * bai2 );
-		float ramda = Mathf.Acos(cos); // ベクトルaと、bのなす角度
+		float cos = (bai1 * bai2 == 0) ? 1f : (a1.x * a2.x + a1.y * a2.y) / (bai1 * bai2 );
+		float ramda = Mathf.Acos(Mathf.Clamp(cos, -1f, 1f)); // ベクトルaと、bのなす角度
 		float angle = ramda * 180 / Mathf.PI;
 		return angle;
 	}
@@ -1269,7 +1269,7 @@ public static class Utils
 		if(a > -30 && a < 30)
 		{
 			dir = GetFaceCenter(face_dir);
-		}else if(a > -180)
+		}else if((a >= 30) != (angle < 90 || angle > 270))	// a right-facing pig is drawn mirrored (TurnTo): its turn runs the other way
 		{
 			dir = GetFaceSide(face_dir, ExObject.eSIDE.RIGHT);
 		}else{
@@ -1283,7 +1283,7 @@ public static class Utils
 	public static GameObject SetParent(GameObject parent, string path){
 
 		GameObject child = GameObject.Find(path).gameObject;
-		Vector2 scale = child.transform.localScale;
+		Vector3 scale = child.transform.localScale;
 		child.transform.parent = parent.transform;
 		child.transform.localPosition =  Vector3.zero;
 		child.transform.localScale =  scale;

@@ -236,6 +236,7 @@ namespace UnityEngine
 		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		public static float Clamp(float f, float min, float max) { return (f < min) ? min : (f > max) ? max : f; }
 		public static float Clamp01(float f) { return (f < 0) ? 0 : (f > 1) ? 1 : f; }
 
 		public static float DeltaAngle(float current, float target)
