@@ -640,8 +640,8 @@ public partial class LittlePig : Pig {
 		_oink_counter++;
 		if(_oink_counter >= 50){
 			if(UnityEngine.Random.Range(0, 10) == 1){
-				// A float draw of 0.25 gives a pitch of 0.75.
-				_audio_oink.pitch = 1 - UnityEngine.Random.Range(0f, 2f);
+				// A float draw of 0.15 gives a pitch of 0.85.
+				_audio_oink.pitch = 1 - UnityEngine.Random.Range(0f, 0.2f);
 				PlayOink(1, 4, 0);
 			}
 			_oink_counter = 0;

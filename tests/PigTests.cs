@@ -95,6 +95,20 @@ public class PigTests
 	}
 
 	// hungry piglets: the sow lies down, all ten take a teat, the milk runs out and their stomach is full again
+	[Fact]
+	public void APigletOinksNowAndThenAtAVariedPitch()
+	{
+		using (Play p = Play.After(0, 0, 0, 1, 0, 0, 1, 3, 0, 1, 4, 0))
+		{
+			AudioSource oink = GameObject.Find("LittlePig_1").GetComponents<AudioSource>()[0];
+			HashSet<float> pitches = new HashSet<float>();
+			for (int i = 0; i < 3000; i++) { p.Run("wait 1"); pitches.Add(oink.pitch); }
+			p.Clean();
+			Assert.True(pitches.Count > 2);
+			foreach (float pitch in pitches) Assert.InRange(pitch, 0.8f, 1f);
+		}
+	}
+
 	static Play Nursed()
 	{
 		Play p = AllMastered(5);
